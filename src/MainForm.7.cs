@@ -1,5 +1,4 @@
 using ESRI.ArcGIS.ADF;
-using ESRI.ArcGIS.ADF.CATIDs;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Geodatabase;

@@ -75,6 +75,8 @@ namespace 非建筑物阴影剔除
 
         PipeDesign.FormAttribute frmAttribute = null;  //属性窗口
 
+        public static MainForm s = null;  //主窗体，供其它窗体访问地图
+
         private IFeatureLayer pTocFeatureLayer = null; //TOC中所点选要素层
 
         private IMapControl3 m_mapControl = null;

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using NetTopologySuite.Features;
+using NetTopologySuite.Geometries;
+using NetTopologySuite.IO.Esri;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace 非建筑物阴影剔除.Tests
+{
+    /// <summary>测试公用：临时工作目录、启动主窗体、点击菜单、应答对话框、造数据</summary>
+    internal static class TestHelper
+    {
+        public static readonly GeometryFactory Factory = new GeometryFactory();
+
+        /// <summary>新的工作目录 root/a/b：createDirectory 的 ../../bin/Debug/temp 落在 root 下</summary>
+        public static string NewWorkDir()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "shadow_" + Guid.NewGuid().ToString("N"));
+            string work = Path.Combine(root, "a", "b");
+            Directory.CreateDirectory(work);
+            Directory.SetCurrentDirectory(work);
+            return root;
+        }
+
+        public static MainForm StartForm()
+        {
+            var form = new MainForm();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>像用户一样点击菜单项</summary>
+        public static void Click(MainForm form, string item)
+        {
+            Field<ToolStripItem>(form, item).PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// 应答模态对话框：定时器在对话框的消息循环里运行，找到新出现的窗体交给 answer，
+        /// answer 返回 true 表示已处理。
+        /// </summary>
+        public static Timer Answer(Func<Form, bool> answer)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (f is MainForm || !f.Visible) continue;
+                    if (answer(f)) { timer.Stop(); break; }
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        public static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in AllControls(c)) yield return child;
+            }
+        }
+
+        /// <summary>在文件对话框里填入文件名并确认</summary>
+        public static bool FillFileDialog(Form dialog, string fileName)
+        {
+            ComboBox name = AllControls(dialog).OfType<ComboBox>().LastOrDefault(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown);
+            Button ok = AllControls(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && b == dialog.AcceptButton);
+            if (name == null || ok == null) return false;
+            name.Text = fileName;
+            ok.PerformClick();
+            return true;
+        }
+
+        /// <summary>按钮文字含 text 的按钮被点击</summary>
+        public static bool ClickButton(Form dialog, string text)
+        {
+            Button button = AllControls(dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "").Contains(text));
+            if (button == null) return false;
+            button.PerformClick();
+            return true;
+        }
+
+        /// <summary>写一个 shapefile：每个要素一行属性</summary>
+        public static string WriteShapefile(string folder, string name, params (Geometry shape, object[] attributes)[] rows)
+        {
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, name + ".shp");
+            var features = rows.Select(r =>
+            {
+                var table = new AttributesTable();
+                for (int i = 0; i + 1 < r.attributes.Length; i += 2) table.Add((string)r.attributes[i], r.attributes[i + 1]);
+                return (IFeature)new Feature(r.shape, table);
+            }).ToList();
+            Shapefile.WriteAllFeatures(features, path, encoding: System.Text.Encoding.UTF8);
+            return path;
+        }
+
+        public static Polygon Rect(double x0, double y0, double x1, double y1)
+        {
+            return Factory.CreatePolygon(new[] { new Coordinate(x0, y0), new Coordinate(x0, y1), new Coordinate(x1, y1), new Coordinate(x1, y0), new Coordinate(x0, y0) });
+        }
+
+        /// <summary>一幅 width×height 的 TIFF 与世界文件，左下角在 (x0, y0)，像元 1</summary>
+        public static string WriteImage(string folder, string name, int width, int height, double x0, double y0)
+        {
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, name + ".tif");
+            using (var bitmap = new System.Drawing.Bitmap(width, height)) bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Tiff);
+            File.WriteAllLines(Path.ChangeExtension(path, "tfw"), new[] { "1", "0", "0", "-1", (x0 + 0.5).ToString(), (y0 + height - 0.5).ToString() });
+            return path;
+        }
+    }
+}
