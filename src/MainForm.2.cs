@@ -89,13 +89,12 @@ namespace 非建筑物阴影剔除
             if (ofd.ShowDialog() == DialogResult.OK)
             {
                 string filePath = ofd.FileName;
-                // The path is split at the last backslash: the folder is opened as a raster
-                // workspace, and the file name is the dataset inside it.
-                int pos = filePath.LastIndexOf('\\');
+                // The path is split at the last directory separator: the folder is opened as a
+                // raster workspace, and the file name is the dataset inside it.
+                int pos = filePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 string path = filePath.Substring(0, pos);
                 string name = filePath.Substring(pos + 1, filePath.Length - pos - 1);
-                Type type = Marshal.GetTypeFromCLSID(new Guid("4C91D963-3390-11D2-8D25-0000F8780535"));
-                IWorkspaceFactory workSpaceFactory = (IWorkspaceFactory)Activator.CreateInstance(type);
+                IWorkspaceFactory workSpaceFactory = new RasterWorkspaceFactoryClass();
                 IWorkspace workSpace = workSpaceFactory.OpenFromFile(path, 0);
                 IRasterWorkspace rasterWorkSpace = (IRasterWorkspace)workSpace;
                 IRasterDataset rasterLayer = rasterWorkSpace.OpenRasterDataset(name);
