@@ -502,6 +502,15 @@ namespace 非建筑物阴影剔除
             IFeature pFeature1 = pFCusror1.NextFeature();
             while (pFeature1 != null)
             {
+                int indexId = pFeature1.Fields.FindField("ID");
+                int Id = Convert.ToInt32(pFeature1.get_Value(indexId));
+                if (Id == i)
+                {
+                    // 高差均值写入对应阴影的 ZHeight 字段
+                    int fldindex = pFeature1.Fields.FindField("ZHeight");
+                    pFeature1.set_Value(fldindex, result);
+                    pFeature1.Store();
+                }
                 pFeature1 = pFCusror1.NextFeature();
             }
         }

@@ -116,6 +116,31 @@ namespace 非建筑物阴影剔除.Tests
             return Factory.CreatePolygon(new[] { new Coordinate(x0, y0), new Coordinate(x0, y1), new Coordinate(x1, y1), new Coordinate(x1, y0), new Coordinate(x0, y0) });
         }
 
+        /// <summary>像工具条的“添加数据”一样把影像加到地图上</summary>
+        public static void AddImage(MainForm form, string image)
+        {
+            var raster = new ESRI.ArcGIS.Carto.RasterLayerClass();
+            var workspace = (ESRI.ArcGIS.DataSourcesRaster.IRasterWorkspace)new ESRI.ArcGIS.DataSourcesRaster.RasterWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(image), 0);
+            raster.CreateFromDataset(workspace.OpenRasterDataset(Path.GetFileName(image)));
+            form.axMapControl1.AddLayer(raster);
+        }
+
+        /// <summary>图层的全部要素属性，按图层名从地图上找</summary>
+        public static List<Dictionary<string, object>> Rows(MainForm form, string layerName)
+        {
+            var layer = (ESRI.ArcGIS.Carto.IFeatureLayer)Enumerable.Range(0, form.axMapControl1.LayerCount)
+                .Select(form.axMapControl1.get_Layer).First(l => l.Name == layerName);
+            var rows = new List<Dictionary<string, object>>();
+            ESRI.ArcGIS.Geodatabase.IFeatureCursor cursor = layer.FeatureClass.Search(null, false);
+            for (var f = cursor.NextFeature(); f != null; f = cursor.NextFeature())
+            {
+                var row = new Dictionary<string, object>();
+                for (int i = 0; i < f.Fields.FieldCount; i++) row[f.Fields.get_Field(i).Name] = f.get_Value(i);
+                rows.Add(row);
+            }
+            return rows;
+        }
+
         /// <summary>一幅 width×height 的 TIFF 与世界文件，左下角在 (x0, y0)，像元 1</summary>
         public static string WriteImage(string folder, string name, int width, int height, double x0, double y0)
         {
