@@ -328,7 +328,7 @@ namespace ESRI.ArcGIS.Geodatabase
                     for (int i = 0; i < values.Length; i++)
                         values[i] = Convert(featureClass.m_fields.m_fields[i + 2].Type, reader.Fields[i].Value);
                     NtsGeometry geometry = reader.Geometry;
-                    featureClass.m_rows.Add(new FeatureRow(featureClass, geometry == null || geometry.IsEmpty ? null : GeoOps.Wrap(geometry), values));
+                    featureClass.m_rows.Add(new FeatureRow(featureClass, geometry == null || geometry.IsEmpty ? featureClass.EmptyShape() : GeoOps.Wrap(geometry), values));
                 }
             }
             s_opened[key] = featureClass;
@@ -363,11 +363,25 @@ namespace ESRI.ArcGIS.Geodatabase
             {
                 foreach (FeatureRow row in m_rows)
                 {
-                    writer.Geometry = row.m_shape == null || row.m_shape.IsEmpty ? null : GeoOps.Nts(row.m_shape);
+                    writer.Geometry = row.m_shape == null || row.m_shape.IsEmpty ? Empty(shapeType) : GeoOps.Nts(row.m_shape);
                     for (int i = 0; i < dbfFields.Count; i++) dbfFields[i].Value = row.m_values[i];
                     writer.Write();
                 }
             }
+        }
+
+        /// <summary>与要素类几何类型相同的空几何</summary>
+        internal IGeometry EmptyShape()
+        {
+            if (m_shapeType == esriGeometryType.esriGeometryPoint) return new PointClass();
+            return m_shapeType == esriGeometryType.esriGeometryPolyline ? (IGeometry)new PolylineClass() : new PolygonClass();
+        }
+
+        // 空形状按对应类型的空几何写出
+        private static NtsGeometry Empty(EsriShapeType shapeType)
+        {
+            if (shapeType == EsriShapeType.Point) return GeoOps.Factory.CreatePoint();
+            return shapeType == EsriShapeType.PolyLine ? (NtsGeometry)GeoOps.Factory.CreateMultiLineString() : GeoOps.Factory.CreateMultiPolygon();
         }
 
         public IFeatureCursor Search(IQueryFilter filter, bool recycling) => new FeatureCursor(m_rows.Where(r => Filters.Matches(filter, r)));
@@ -376,7 +390,7 @@ namespace ESRI.ArcGIS.Geodatabase
         public IFeature CreateFeature()
         {
             object[] values = m_fields.m_fields.Skip(2).Select(f => Convert(f.Type, null)).ToArray();
-            var row = new FeatureRow(this, null, values);
+            var row = new FeatureRow(this, EmptyShape(), values);
             m_rows.Add(row);
             return row;
         }
