@@ -30,7 +30,9 @@ namespace 非建筑物阴影剔除.Tests
 
         public static MainForm StartForm()
         {
-            var form = new MainForm();
+            var form = new MainForm { StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(50, 50) };
+            // 指针放在窗体外，免得真实的鼠标移动改写状态栏
+            Cursor.Position = new System.Drawing.Point(0, 0);
             form.Show();
             Application.DoEvents();
             return form;
