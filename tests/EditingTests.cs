@@ -34,11 +34,8 @@ namespace 非建筑物阴影剔除.Tests
             return new System.Drawing.Point((int)System.Math.Round((x - origin.X) * scale), (int)System.Math.Round((origin.Y - y) * scale));
         }
 
-        private static void Mouse(MainForm form, string method, System.Drawing.Point p, int clicks = 1)
-        {
-            form.axMapControl1.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(MouseEventArgs) }, null)
-                .Invoke(form.axMapControl1, new object[] { new MouseEventArgs(MouseButtons.Left, clicks, p.X, p.Y, 0) });
-        }
+        private static void Mouse(MainForm form, string method, System.Drawing.Point p, int clicks = 1) =>
+            TestHelper.Mouse(form.axMapControl1, method, MouseButtons.Left, p.X, p.Y, clicks);
 
         private static void Click(MainForm form, double x, double y)
         {

@@ -41,14 +41,9 @@ namespace 非建筑物阴影剔除.Tests
         {
             var form = new MainForm();
             form.GetParallelPoint(out double x11, out double y11, out double x22, out double y22, Point(0, 0), Point(x2, y2), 5, direction);
-            Assert.Equal(new[] { ex1, ey1, ex2, ey2 }, new[] { x11, y11, x22, y22 }, new Tolerance());
+            Assert.Equal(new[] { ex1, ey1, ex2, ey2 }, new[] { x11, y11, x22, y22 }, new TestHelper.Close());
             form.Dispose();
         }
 
-        private class Tolerance : System.Collections.Generic.IEqualityComparer<double>
-        {
-            public bool Equals(double a, double b) => System.Math.Abs(a - b) < 1e-9;
-            public int GetHashCode(double d) => 0;
-        }
     }
 }

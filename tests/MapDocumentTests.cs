@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Controls;
@@ -29,12 +28,6 @@ namespace 非建筑物阴影剔除.Tests
         private static string Status(MainForm form) => TestHelper.Field<ToolStripStatusLabel>(form, "statusBarXY").Text;
 
         private static bool SaveEnabled(MainForm form) => TestHelper.Field<ToolStripMenuItem>(form, "menuSaveDoc").Enabled;
-
-        private static void Mouse(Control control, string method, MouseButtons button, int x, int y)
-        {
-            control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(MouseEventArgs) }, null)
-                .Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
-        }
 
         private static (MainForm form, string document) OpenDocument()
         {
@@ -105,7 +98,7 @@ namespace 非建筑物阴影剔除.Tests
         {
             var (form, _) = MapWithShadows();
             var point = form.axMapControl1.ToMapPoint(40, 60);
-            Mouse(form.axMapControl1, "OnMouseMove", MouseButtons.None, 40, 60);
+            TestHelper.Mouse(form.axMapControl1, "OnMouseMove", MouseButtons.None, 40, 60);
             Assert.Equal(point.X.ToString("#######.##") + ", " + point.Y.ToString("#######.##") + "  UnknownUnits", Status(form));
             form.Close();
         }
@@ -114,7 +107,7 @@ namespace 非建筑物阴影剔除.Tests
         public void RightClickOnALayerOpensItsAttributeTable()
         {
             var (form, _) = MapWithShadows();
-            Mouse(TestHelper.Field<AxTOCControl>(form, "axTOCControl1"), "OnMouseDown", MouseButtons.Right, 10, 5);
+            TestHelper.Mouse(TestHelper.Field<AxTOCControl>(form, "axTOCControl1"), "OnMouseDown", MouseButtons.Right, 10, 5);
             Assert.True(TestHelper.Field<ContextMenuStrip>(form, "contextMenuStrip1").Visible);
 
             string[][] cells = null;

@@ -95,7 +95,7 @@ namespace 非建筑物阴影剔除.Tests
             Assert.True(TestHelper.ClickButton(window, "计算"));
 
             Assert.Equal(new[] { 10 * Math.Tan(Math.PI / 6), 4 * Math.Tan(Math.PI / 6) },
-                TestHelper.Rows(form, "build").Select(r => (double)r["build_h"]).ToArray(), new Close());
+                TestHelper.Rows(form, "build").Select(r => (double)r["build_h"]).ToArray(), new TestHelper.Close());
             window.Close();
             form.Close();
         }
@@ -118,12 +118,6 @@ namespace 非建筑物阴影剔除.Tests
             Assert.Equal(40, ((IArea)form.cut_shadow_with_line(new System.Collections.Generic.List<IFeature> { at2, at6 }, shadow)).Area, 6);
             Assert.Equal(100, ((IArea)form.cut_shadow_with_line(new System.Collections.Generic.List<IFeature> { missing, at6 }, shadow)).Area, 6);
             form.Close();
-        }
-
-        private class Close : System.Collections.Generic.IEqualityComparer<double>
-        {
-            public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-9;
-            public int GetHashCode(double d) => 0;
         }
     }
 }

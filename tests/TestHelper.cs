@@ -98,6 +98,20 @@ namespace 非建筑物阴影剔除.Tests
             return true;
         }
 
+        /// <summary>在控件上触发一次鼠标事件（OnMouseDown、OnMouseMove、OnMouseUp、OnDoubleClick）</summary>
+        public static void Mouse(Control control, string method, MouseButtons button, int x, int y, int clicks = 1)
+        {
+            control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(control, new object[] { new MouseEventArgs(button, clicks, x, y, 0) });
+        }
+
+        /// <summary>浮点数按 1e-9 比较</summary>
+        public class Close : IEqualityComparer<double>
+        {
+            public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-9;
+            public int GetHashCode(double d) => 0;
+        }
+
         /// <summary>写一个 shapefile：每个要素一行属性</summary>
         public static string WriteShapefile(string folder, string name, params (Geometry shape, object[] attributes)[] rows)
         {
