@@ -1,3 +1,4 @@
+// Stand-in for ArcGIS Engine (ArcObjects), which cannot be had here.
 // 替代 ArcGIS Engine (ArcObjects) 的桩实现：ESRI.ArcGIS.Carto。
 // 地图只是图层列表、选择集与图形元素；地图文档是每行一个图层（数据源、名称）的文本文件。
 using System;

@@ -1,3 +1,4 @@
+// Stand-in for ArcGIS Engine (ArcObjects), which cannot be had here.
 // 替代 ArcGIS Engine (ArcObjects) 的桩实现：ESRI.ArcGIS.Controls。
 // 地图、目录、工具条与许可控件都是普通的 WinForms 控件；地图控件只画出轮廓与影像，不是渲染引擎。
 using System;

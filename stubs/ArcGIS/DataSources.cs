@@ -1,3 +1,4 @@
+// Stand-in for ArcGIS Engine (ArcObjects), which cannot be had here.
 // 替代 ArcGIS Engine (ArcObjects) 的桩实现：DataSourcesFile 与 DataSourcesRaster。
 // shapefile 工作空间就是一个文件夹；影像用 System.Drawing 读取，范围来自旁边的世界文件。
 using System;

@@ -1,3 +1,4 @@
+// Stand-in for ArcGIS Engine (ArcObjects), which cannot be had here.
 // 替代 ArcGIS Engine (ArcObjects) 的桩实现：ESRI.ArcGIS.Geodatabase。
 // 要素类由 NetTopologySuite.IO.Esri.Shapefile 读写真实的 shapefile。
 using System;

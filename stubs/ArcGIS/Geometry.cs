@@ -1,3 +1,4 @@
+// Stand-in for ArcGIS Engine (ArcObjects), which cannot be had here.
 // 替代 ArcGIS Engine (ArcObjects) 的桩实现：ESRI.ArcGIS.Geometry。
 // 几何运算全部交给 NetTopologySuite 完成；空间参考不做投影，保持为空对象。
 using System;

@@ -1,3 +1,4 @@
+// Stand-in for ArcGIS Engine (ArcObjects), which cannot be had here.
 // 替代 ArcGIS Engine (ArcObjects) 的桩实现：esriSystem、SystemUI、ADF.COMSupport 与 Display。
 // 符号与颜色只是记录下来的值，不做渲染。
 using System.Collections.Generic;
