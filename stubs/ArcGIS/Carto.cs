@@ -148,6 +148,15 @@ namespace ESRI.ArcGIS.Carto
             m_dataset = (RasterDataset)rasterDataset;
             Name = Path.GetFileName(m_dataset.m_path);
         }
+
+        /// <summary>由影像文件建立图层</summary>
+        internal static RasterLayerClass FromFile(string path)
+        {
+            var raster = new RasterLayerClass();
+            var workspace = (IRasterWorkspace)new RasterWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(path), 0);
+            raster.CreateFromDataset(workspace.OpenRasterDataset(Path.GetFileName(path)));
+            return raster;
+        }
     }
 
     public class RasterLayer : RasterLayerClass { }
@@ -203,8 +212,7 @@ namespace ESRI.ArcGIS.Carto
                 }
                 else
                 {
-                    var raster = new RasterLayerClass();
-                    raster.CreateFromDataset(((IRasterWorkspace)new RasterWorkspaceFactoryClass().OpenFromFile(folder, 0)).OpenRasterDataset(file));
+                    RasterLayerClass raster = RasterLayerClass.FromFile(source);
                     raster.Name = parts[1];
                     layers.Add(raster);
                 }

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.DataSourcesFile;
-using ESRI.ArcGIS.DataSourcesRaster;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
@@ -231,7 +230,7 @@ namespace ESRI.ArcGIS.Controls
         }
 
         #region 鼠标事件转交给当前工具
-        private static int Button(MouseButtons b) => b == MouseButtons.Left ? 1 : b == MouseButtons.Right ? 2 : b == MouseButtons.Middle ? 4 : 0;
+        internal static int Button(MouseButtons b) => b == MouseButtons.Left ? 1 : b == MouseButtons.Right ? 2 : b == MouseButtons.Middle ? 4 : 0;
 
         private void MapMouseDown(object sender, MouseEventArgs e)
         {
@@ -260,8 +259,7 @@ namespace ESRI.ArcGIS.Controls
             DoubleBuffered = true;
             MouseDown += (s, e) =>
             {
-                int button = e.Button == MouseButtons.Left ? 1 : e.Button == MouseButtons.Right ? 2 : 4;
-                OnMouseDown?.Invoke(this, new ITOCControlEvents_OnMouseDownEvent { button = button, x = e.X, y = e.Y });
+                OnMouseDown?.Invoke(this, new ITOCControlEvents_OnMouseDownEvent { button = AxMapControl.Button(e.Button), x = e.X, y = e.Y });
             };
         }
 
@@ -322,15 +320,10 @@ namespace ESRI.ArcGIS.Controls
                 if (dialog.ShowDialog() != DialogResult.OK) return;
                 foreach (string file in dialog.FileNames)
                 {
-                    string folder = Path.GetDirectoryName(file), name = Path.GetFileName(file);
                     if (file.EndsWith(".shp", StringComparison.OrdinalIgnoreCase))
-                    {
-                        m_buddy.AddShapeFile(folder, name);
-                        continue;
-                    }
-                    var raster = new RasterLayerClass();
-                    raster.CreateFromDataset(((IRasterWorkspace)new RasterWorkspaceFactoryClass().OpenFromFile(folder, 0)).OpenRasterDataset(name));
-                    m_buddy.AddLayer(raster);
+                        m_buddy.AddShapeFile(Path.GetDirectoryName(file), Path.GetFileName(file));
+                    else
+                        m_buddy.AddLayer(RasterLayerClass.FromFile(file));
                 }
             }
         }

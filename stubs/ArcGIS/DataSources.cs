@@ -102,12 +102,7 @@ namespace ESRI.ArcGIS.DataSourcesRaster
                 a = v[0]; e = v[3]; c = v[4]; f0 = v[5];
             }
             double xMin = c - a / 2, yMax = f0 - e / 2;
-            double xMax = xMin + a * width, yMin = yMax + e * height;
-            var ring = new PolygonClass();
-            object missing = Type.Missing;
-            foreach (var p in new[] { (xMin, yMin), (xMin, yMax), (xMax, yMax), (xMax, yMin) })
-                ring.AddPoint(new PointClass { X = p.Item1, Y = p.Item2 }, ref missing, ref missing);
-            return ring.Envelope;
+            return new EnvelopeClass(new NetTopologySuite.Geometries.Envelope(xMin, xMin + a * width, yMax + e * height, yMax));
         }
     }
 }

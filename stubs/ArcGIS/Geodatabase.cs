@@ -279,6 +279,8 @@ namespace ESRI.ArcGIS.Geodatabase
         {
             m_path = path;
             m_workspace = workspace;
+            m_fields.AddField(new FieldClass { Name = "FID", Type = esriFieldType.esriFieldTypeOID });
+            m_fields.AddField(new FieldClass { Name = "Shape", Type = esriFieldType.esriFieldTypeGeometry });
         }
 
         internal static string Key(string path) => Path.GetFullPath(path);
@@ -287,8 +289,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public static ShapefileFeatureClass Create(string path, IWorkspace workspace, esriGeometryType shapeType, IEnumerable<IField> fields)
         {
             var featureClass = new ShapefileFeatureClass(Key(path), workspace) { m_shapeType = shapeType };
-            featureClass.m_fields.AddField(new FieldClass { Name = "FID", Type = esriFieldType.esriFieldTypeOID });
-            featureClass.m_fields.AddField(new FieldClass { Name = "Shape", Type = esriFieldType.esriFieldTypeGeometry });
             foreach (FieldClass field in fields.Cast<FieldClass>().Where(f => f.Type != esriFieldType.esriFieldTypeGeometry && f.Type != esriFieldType.esriFieldTypeOID))
                 featureClass.m_fields.AddField(new FieldClass { Name = field.Name, Type = field.Type, Length = field.Length });
             featureClass.Save();
@@ -302,8 +302,6 @@ namespace ESRI.ArcGIS.Geodatabase
             string key = Key(path);
             if (s_opened.TryGetValue(key, out ShapefileFeatureClass opened) && File.Exists(key)) return opened;
             var featureClass = new ShapefileFeatureClass(key, workspace);
-            featureClass.m_fields.AddField(new FieldClass { Name = "FID", Type = esriFieldType.esriFieldTypeOID });
-            featureClass.m_fields.AddField(new FieldClass { Name = "Shape", Type = esriFieldType.esriFieldTypeGeometry });
             using (ShapefileReader reader = Shapefile.OpenRead(key, new ShapefileReaderOptions { Encoding = Encoding.UTF8 }))
             {
                 switch (reader.ShapeType)
