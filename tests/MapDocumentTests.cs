@@ -68,6 +68,25 @@ namespace 非建筑物阴影剔除.Tests
         }
 
         [Fact]
+        public void OpenRefusesAFileThatIsNotAMapDocument()
+        {
+            var (form, document) = OpenDocument();
+            string notes = Path.Combine(Path.GetDirectoryName(document), "notes.txt");
+            File.WriteAllLines(notes, new[] { "阴影笔记", "second line" });
+            byte[] bytes = File.ReadAllBytes(notes);
+            Timer answer = TestHelper.Answer(f => TestHelper.FillFileDialog(f, notes));
+            TestHelper.Click(form, "menuOpenDoc");
+            answer.Stop();
+            TestHelper.Click(form, "menuSaveDoc");
+            Assert.Equal(new[] { "build", "矢量化shp" }, LayerNames(form));
+            Assert.Equal(document, form.axMapControl1.DocumentFilename);
+            Assert.Equal("shadows.mxd", Status(form));
+            Assert.True(SaveEnabled(form));
+            Assert.Equal(bytes, File.ReadAllBytes(notes));
+            form.Close();
+        }
+
+        [Fact]
         public void SaveWritesTheMapsCurrentLayersIntoTheOpenDocument()
         {
             var (form, document) = OpenDocument();

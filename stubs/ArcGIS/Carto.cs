@@ -196,13 +196,14 @@ namespace ESRI.ArcGIS.Carto
             return (layer as IFeatureLayer)?.FeatureClass is ShapefileFeatureClass featureClass ? featureClass.m_path : "";
         }
 
-        /// <summary>读出文档里的图层，.shp 为矢量图层，其余为影像</summary>
+        /// <summary>读出文档里的图层，.shp 为矢量图层，其余为影像；有一行不是“数据源\t名称”就不是地图文档</summary>
         internal static List<ILayer> Read(string path)
         {
             var layers = new List<ILayer>();
-            foreach (string line in File.ReadAllLines(path).Where(l => l.Contains("\t")))
+            foreach (string line in File.ReadAllLines(path).Where(l => l.Length > 0))
             {
                 string[] parts = line.Split('\t');
+                if (parts.Length != 2) throw new InvalidDataException(path + " 不是地图文档");
                 string source = parts[0];
                 string folder = Path.GetDirectoryName(source), file = Path.GetFileName(source);
                 if (source.EndsWith(".shp", StringComparison.OrdinalIgnoreCase))
