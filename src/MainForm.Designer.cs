@@ -90,7 +90,15 @@ namespace 非建筑物阴影剔除
             // menuStrip2
             // 
             this.menuStrip2.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.编辑ToolStripMenuItem});
+            this.编辑ToolStripMenuItem,
+            this.btnStartEdit,
+            this.btnSaveEdit,
+            this.btnEndEdit,
+            this.cmbSelLayer,
+            this.btnSelFeat,
+            this.btnAddFeature,
+            this.btnDelFeature,
+            this.btnMoveVertex});
             this.menuStrip2.Location = new System.Drawing.Point(0, 25);
             this.menuStrip2.Name = "menuStrip2";
             this.menuStrip2.Size = new System.Drawing.Size(1000, 25);
@@ -313,15 +321,6 @@ namespace 非建筑物阴影剔除
             // 
             // 编辑ToolStripMenuItem
             // 
-            this.编辑ToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.btnStartEdit,
-            this.btnSaveEdit,
-            this.btnEndEdit,
-            this.cmbSelLayer,
-            this.btnSelFeat,
-            this.btnAddFeature,
-            this.btnDelFeature,
-            this.btnMoveVertex});
             this.编辑ToolStripMenuItem.Name = "编辑ToolStripMenuItem";
             this.编辑ToolStripMenuItem.Text = "编辑";
             this.编辑ToolStripMenuItem.Click += new System.EventHandler(this.编辑ToolStripMenuItem_Click);

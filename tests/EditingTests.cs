@@ -21,9 +21,21 @@ namespace 非建筑物阴影剔除.Tests
             MainForm form = TestHelper.StartForm();
             form.axMapControl1.AddShapeFile(data, "build.shp");
             form.axMapControl1.AddShapeFile(data, "shadow.shp");
-            TestHelper.Click(form, "编辑ToolStripMenuItem");
-            TestHelper.Click(form, "btnStartEdit");
+            Press(form, "编辑ToolStripMenuItem");
+            Press(form, "btnStartEdit");
             return form;
+        }
+
+        // 像用户那样左键点击编辑条上显示着的按钮
+        private static void Press(MainForm form, string item)
+        {
+            ToolStripItem button = TestHelper.Field<ToolStripItem>(form, item);
+            Assert.True(button.Visible && button.Enabled, item);
+            System.Drawing.Point p = new System.Drawing.Point(button.Bounds.X + button.Bounds.Width / 2, button.Bounds.Y + button.Bounds.Height / 2);
+            TestHelper.Mouse(button.Owner, "OnMouseMove", MouseButtons.None, p.X, p.Y);
+            TestHelper.Mouse(button.Owner, "OnMouseDown", MouseButtons.Left, p.X, p.Y);
+            TestHelper.Mouse(button.Owner, "OnMouseUp", MouseButtons.Left, p.X, p.Y);
+            Application.DoEvents();
         }
 
         // 地图点到屏幕点：ToMapPoint 是线性的
@@ -57,8 +69,8 @@ namespace 非建筑物阴影剔除.Tests
                 message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f);
                 return TestHelper.ClickButton(f, "OK");
             });
-            TestHelper.Click(form, "编辑ToolStripMenuItem");
-            TestHelper.Click(form, "btnStartEdit");
+            Press(form, "编辑ToolStripMenuItem");
+            Press(form, "btnStartEdit");
             answer.Stop();
             Assert.Equal("请加载编辑图层！", message);
             Assert.False(TestHelper.Field<ToolStripMenuItem>(form, "btnSaveEdit").Enabled);
@@ -85,7 +97,7 @@ namespace 非建筑物阴影剔除.Tests
         public void ClicksAddAPolygonToTheTargetLayer()
         {
             MainForm form = StartEditing();
-            TestHelper.Click(form, "btnAddFeature");
+            Press(form, "btnAddFeature");
             Click(form, 12, 2);
             Click(form, 18, 2);
             Click(form, 15, 8);
@@ -99,7 +111,7 @@ namespace 非建筑物阴影剔除.Tests
             var added = cursor.NextFeature();
             // 三角形底 6、高 6，面积 18（屏幕取整带来少许误差）
             Assert.Equal(18, ((IArea)added.Shape).Area, 0);
-            TestHelper.Click(form, "btnSaveEdit");
+            Press(form, "btnSaveEdit");
             new EngineEditorClass().StopEditing(false);
             Assert.Equal(3, TestHelper.Rows(form, "shadow").Count);
             form.Close();
@@ -109,9 +121,9 @@ namespace 非建筑物阴影剔除.Tests
         public void SelectedFeaturesAreDeleted()
         {
             MainForm form = StartEditing();
-            TestHelper.Click(form, "btnSelFeat");
+            Press(form, "btnSelFeat");
             Click(form, 25, 5);
-            TestHelper.Click(form, "btnDelFeature");
+            Press(form, "btnDelFeature");
             Assert.Equal(new[] { 1.0 }, Ids(form));
             new EngineEditorClass().StopEditing(true);
             form.Close();
@@ -121,9 +133,9 @@ namespace 非建筑物阴影剔除.Tests
         public void DraggingAVertexMovesItAndStoresTheShape()
         {
             MainForm form = StartEditing();
-            TestHelper.Click(form, "btnSelFeat");
+            Press(form, "btnSelFeat");
             Click(form, 5, 5);
-            TestHelper.Click(form, "btnMoveVertex");
+            Press(form, "btnMoveVertex");
             Mouse(form, "OnMouseDown", Screen(form, 10, 10));
             Mouse(form, "OnMouseMove", Screen(form, 14, 12));
             Mouse(form, "OnMouseUp", Screen(form, 15, 15));
@@ -139,13 +151,13 @@ namespace 非建筑物阴影剔除.Tests
         public void EndEditingWithoutSavingUndoesTheEdits()
         {
             MainForm form = StartEditing();
-            TestHelper.Click(form, "btnSelFeat");
+            Press(form, "btnSelFeat");
             Click(form, 5, 5);
-            TestHelper.Click(form, "btnDelFeature");
+            Press(form, "btnDelFeature");
             Assert.Equal(new[] { 2.0 }, Ids(form));
 
             Timer answer = TestHelper.Answer(f => TestHelper.ClickButton(f, "No"));
-            TestHelper.Click(form, "btnEndEdit");
+            Press(form, "btnEndEdit");
             answer.Stop();
             Assert.Equal(new[] { 1.0, 2.0 }, Ids(form));
             Assert.Equal(esriEngineEditState.esriEngineStateNotEditing, new EngineEditorClass().EditState);
