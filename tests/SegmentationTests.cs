@@ -6,6 +6,7 @@ using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using NetTopologySuite.Geometries;
+using NetTopologySuite.IO.Esri;
 using Xunit;
 
 namespace 非建筑物阴影剔除.Tests
@@ -77,6 +78,35 @@ namespace 非建筑物阴影剔除.Tests
             MainForm form = Segment();
             TestHelper.Click(form, "平均值ToolStripMenuItem");
             Assert.Equal(42.25, (double)TestHelper.Rows(form, "build").Single()["shadow_len"], 1);
+            form.Close();
+        }
+
+        [Fact]
+        public void MeanCountsOnlyTheLinesInsideEachStrip()
+        {
+            // 第二个条带边上的平行线与条带边界重合，浮点误差会把它裁成碎段
+            string data = Path.Combine(TestHelper.NewWorkDir(), "data");
+            string image = TestHelper.WriteImage(data, "scene", 300, 300, 0, 0);
+            TestHelper.WriteShapefile(data, "build",
+                (TestHelper.Rect(40, 50, 100, 80), new object[] { "OBJECTID", 1 }),
+                (TestHelper.Rect(148.47, 156.83, 208.47, 186.83), new object[] { "OBJECTID", 2 }));
+            TestHelper.WriteShapefile(data, "shadow",
+                (TestHelper.Rect(30, 70, 110, 110), new object[] { "OBJECTID", 1 }),
+                (TestHelper.Rect(138.47, 176.83, 218.47, 216.83), new object[] { "OBJECTID", 2 }));
+            MainForm form = TestHelper.StartForm();
+            TestHelper.AddImage(form, image);
+            form.axMapControl1.AddShapeFile(data, "build.shp");
+            form.axMapControl1.AddShapeFile(data, "shadow.shp");
+            TestHelper.Click(form, "阴影分割ToolStripMenuItem");
+            TestHelper.Click(form, "平均值ToolStripMenuItem");
+
+            // 两个条带里的平行线都贯穿阴影上下边，长 42.25
+            Assert.All(TestHelper.Rows(form, "build"), r => Assert.Equal(42.25, (double)r["shadow_len"], 2));
+            string folder = TestHelper.Field<string>(form, "filePaths");
+            var strips = Shapefile.ReadAllFeatures(Path.Combine(folder, "shadow_cut_layer.shp")).ToDictionary(f => f.Attributes["ID"].ToString(), f => f.Geometry.Boundary);
+            var tagged = Shapefile.ReadAllFeatures(Path.Combine(folder, "裁剪分析结果.shp")).Where(f => Convert.ToDouble(f.Attributes["编号"]) != 0).ToList();
+            Assert.Equal(4, tagged.Count);
+            Assert.All(tagged, f => Assert.False(strips[f.Attributes["编号"].ToString()].Buffer(0.01).Covers(f.Geometry)));
             form.Close();
         }
 

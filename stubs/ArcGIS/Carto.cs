@@ -245,7 +245,9 @@ namespace ESRI.ArcGIS.Carto
                 {
                     NtsGeometry b = GeoOps.Nts(clipRow.m_shape);
                     if (!a.Intersects(b)) continue;
-                    NtsGeometry part = Keep(a.Intersection(b), a.Dimension);
+                    // 整段落在裁剪要素边界容差内的部分在边界上，不属于裁剪结果
+                    NtsGeometry edge = b.Boundary.Buffer(clusterTolerance);
+                    NtsGeometry part = Keep(a.Intersection(b), a.Dimension, p => !edge.Covers(p));
                     if (part.IsEmpty) continue;
                     output.m_rows.Add(new FeatureRow(output, GeoOps.Wrap(part), inputRow.m_values));
                 }
@@ -254,8 +256,8 @@ namespace ESRI.ArcGIS.Carto
             return output;
         }
 
-        // 只保留与输入同维度的部分（线仍为线）
-        private static NtsGeometry Keep(NtsGeometry g, Dimension dimension)
+        // 只保留与输入同维度、且满足 keep 的部分（线仍为线）
+        private static NtsGeometry Keep(NtsGeometry g, Dimension dimension, Func<NtsGeometry, bool> keep)
         {
             var parts = Enumerable.Range(0, g.NumGeometries).Select(g.GetGeometryN).Where(p => p.Dimension == dimension).ToList();
             if (dimension == Dimension.Curve)
@@ -264,6 +266,7 @@ namespace ESRI.ArcGIS.Carto
                 merger.Add(parts);
                 parts = merger.GetMergedLineStrings().ToList();
             }
+            parts = parts.Where(keep).ToList();
             return parts.Count == 0 ? GeoOps.Factory.CreateGeometryCollection() : GeoOps.Factory.BuildGeometry(parts);
         }
     }
