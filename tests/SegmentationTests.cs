@@ -15,14 +15,18 @@ namespace 非建筑物阴影剔除.Tests
     public class SegmentationTests
     {
         // 一栋建筑物 (40,50)-(100,80)；阴影 1 与它的外接矩形重叠 600，阴影 2 只重叠 25
-        private static MainForm Segment()
+        private static MainForm Segment() => Segment(200,
+            new[] { TestHelper.Rect(40, 50, 100, 80) },
+            new[] { TestHelper.Rect(30, 70, 110, 110), TestHelper.Rect(95, 45, 105, 55) });
+
+        /// <summary>先加影像、再加 build 与 shadow（OBJECTID 依次为 1、2…），然后阴影分割</summary>
+        private static MainForm Segment(int size, Polygon[] buildings, Polygon[] shadows)
         {
+            (Geometry, object[])[] Rows(Polygon[] shapes) => shapes.Select((shape, i) => ((Geometry)shape, new object[] { "OBJECTID", i + 1 })).ToArray();
             string data = Path.Combine(TestHelper.NewWorkDir(), "data");
-            string image = TestHelper.WriteImage(data, "scene", 200, 200, 0, 0);
-            TestHelper.WriteShapefile(data, "build", (TestHelper.Rect(40, 50, 100, 80), new object[] { "OBJECTID", 1 }));
-            TestHelper.WriteShapefile(data, "shadow",
-                (TestHelper.Rect(30, 70, 110, 110), new object[] { "OBJECTID", 1 }),
-                (TestHelper.Rect(95, 45, 105, 55), new object[] { "OBJECTID", 2 }));
+            string image = TestHelper.WriteImage(data, "scene", size, size, 0, 0);
+            TestHelper.WriteShapefile(data, "build", Rows(buildings));
+            TestHelper.WriteShapefile(data, "shadow", Rows(shadows));
             MainForm form = TestHelper.StartForm();
             TestHelper.AddImage(form, image);
             form.axMapControl1.AddShapeFile(data, "build.shp");
@@ -85,19 +89,9 @@ namespace 非建筑物阴影剔除.Tests
         public void MeanCountsOnlyTheLinesInsideEachStrip()
         {
             // 第二个条带边上的平行线与条带边界重合，浮点误差会把它裁成碎段
-            string data = Path.Combine(TestHelper.NewWorkDir(), "data");
-            string image = TestHelper.WriteImage(data, "scene", 300, 300, 0, 0);
-            TestHelper.WriteShapefile(data, "build",
-                (TestHelper.Rect(40, 50, 100, 80), new object[] { "OBJECTID", 1 }),
-                (TestHelper.Rect(148.47, 156.83, 208.47, 186.83), new object[] { "OBJECTID", 2 }));
-            TestHelper.WriteShapefile(data, "shadow",
-                (TestHelper.Rect(30, 70, 110, 110), new object[] { "OBJECTID", 1 }),
-                (TestHelper.Rect(138.47, 176.83, 218.47, 216.83), new object[] { "OBJECTID", 2 }));
-            MainForm form = TestHelper.StartForm();
-            TestHelper.AddImage(form, image);
-            form.axMapControl1.AddShapeFile(data, "build.shp");
-            form.axMapControl1.AddShapeFile(data, "shadow.shp");
-            TestHelper.Click(form, "阴影分割ToolStripMenuItem");
+            MainForm form = Segment(300,
+                new[] { TestHelper.Rect(40, 50, 100, 80), TestHelper.Rect(148.47, 156.83, 208.47, 186.83) },
+                new[] { TestHelper.Rect(30, 70, 110, 110), TestHelper.Rect(138.47, 176.83, 218.47, 216.83) });
             TestHelper.Click(form, "平均值ToolStripMenuItem");
 
             // 两个条带里的平行线都贯穿阴影上下边，长 42.25
