@@ -238,15 +238,15 @@ namespace ESRI.ArcGIS.Carto
             var workspace = new ShapefileWorkspace(((WorkspaceNameClass)name.WorkspaceName).PathName);
             string path = Path.Combine(workspace.m_folder, name.Name + ".shp");
             ShapefileFeatureClass output = ShapefileFeatureClass.Create(path, workspace, input.ShapeType, input.m_fields.m_fields);
+            // 每个裁剪要素与它的边界容差带：整段落在带内的部分在边界上，不属于裁剪结果
+            var clips = clip.m_rows.Where(r => r.m_shape != null && !r.m_shape.IsEmpty).Select(r => GeoOps.Nts(r.m_shape))
+                .Select(b => (shape: b, edge: b.Boundary.Buffer(clusterTolerance))).ToList();
             foreach (FeatureRow inputRow in input.m_rows.Where(r => r.m_shape != null && !r.m_shape.IsEmpty))
             {
                 NtsGeometry a = GeoOps.Nts(inputRow.m_shape);
-                foreach (FeatureRow clipRow in clip.m_rows.Where(r => r.m_shape != null && !r.m_shape.IsEmpty))
+                foreach (var (b, edge) in clips)
                 {
-                    NtsGeometry b = GeoOps.Nts(clipRow.m_shape);
                     if (!a.Intersects(b)) continue;
-                    // 整段落在裁剪要素边界容差内的部分在边界上，不属于裁剪结果
-                    NtsGeometry edge = b.Boundary.Buffer(clusterTolerance);
                     NtsGeometry part = Keep(a.Intersection(b), a.Dimension, p => !edge.Covers(p));
                     if (part.IsEmpty) continue;
                     output.m_rows.Add(new FeatureRow(output, GeoOps.Wrap(part), inputRow.m_values));
