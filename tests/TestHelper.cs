@@ -51,18 +51,21 @@ namespace 非建筑物阴影剔除.Tests
         }
 
         /// <summary>
-        /// 应答模态对话框：定时器在对话框的消息循环里运行，找到新出现的窗体交给 answer，
-        /// answer 返回 true 表示已处理。
+        /// 应答模态对话框：定时器在对话框的消息循环里运行，把打开着的窗体交给 answer，
+        /// answer 返回 true 表示已处理。应答后对话框仍开着（Mono 的文件对话框有时只进了文件夹），
+        /// 下一次就再应答一遍，直到测试停下定时器；一分钟后还开着的对话框被关掉，测试不会一直等下去。
         /// </summary>
         public static Timer Answer(Func<Form, bool> answer)
         {
             var timer = new Timer { Interval = 100 };
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                 {
                     if (f is MainForm || !f.Visible) continue;
-                    if (answer(f)) { timer.Stop(); break; }
+                    if (clock.Elapsed < TimeSpan.FromMinutes(1)) { if (answer(f)) break; }
+                    else { f.DialogResult = DialogResult.Cancel; f.Close(); }
                 }
             };
             timer.Start();
