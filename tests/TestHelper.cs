@@ -81,14 +81,31 @@ namespace 非建筑物阴影剔除.Tests
             }
         }
 
-        /// <summary>在文件对话框里填入文件名并确认</summary>
+        /// <summary>
+        /// 在文件对话框里填入文件名并确认。Mono 的对话框在后台列出所在文件夹，列完才算好；
+        /// 列完后另一个线程给影像做缩略图，它持锁 Invoke 回界面线程，这时点“打开”会在
+        /// StopThumbnailCreation 里等这把锁，两边互等。所以列完、拿到这把锁后才应答。
+        /// </summary>
         public static bool FillFileDialog(Form dialog, string fileName)
         {
             ComboBox name = AllControls(dialog).OfType<ComboBox>().LastOrDefault(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown);
             Button ok = AllControls(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && b == dialog.AcceptButton);
             if (name == null || ok == null) return false;
-            name.Text = fileName;
-            ok.PerformClick();
+            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            Control view = AllControls(dialog).FirstOrDefault(c => c.GetType().Name == "MWFFileView");
+            object creator = view?.GetType().GetField("thumbCreator", flags).GetValue(view);
+            if (view != null && creator == null) return false;
+            object thumbLock = creator?.GetType().GetField("lockobject", flags).GetValue(creator);
+            if (thumbLock != null && !System.Threading.Monitor.TryEnter(thumbLock)) return false;
+            try
+            {
+                name.Text = fileName;
+                ok.PerformClick();
+            }
+            finally
+            {
+                if (thumbLock != null) System.Threading.Monitor.Exit(thumbLock);
+            }
             return true;
         }
 
