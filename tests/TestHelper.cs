@@ -84,7 +84,7 @@ namespace 非建筑物阴影剔除.Tests
         /// <summary>
         /// 在文件对话框里填入文件名并确认。Mono 的对话框在后台列出所在文件夹，列完才算好；
         /// 列完后另一个线程给影像做缩略图，它持锁 Invoke 回界面线程，这时点“打开”会在
-        /// StopThumbnailCreation 里等这把锁，两边互等。所以列完、拿到这把锁后才应答。
+        /// StopThumbnailCreation 里等这把锁，两边互等。所以等列完，再拿着这把锁应答：这时它不会在等界面线程。
         /// </summary>
         public static bool FillFileDialog(Form dialog, string fileName)
         {
