@@ -91,12 +91,15 @@ namespace 非建筑物阴影剔除.Tests
             ComboBox name = AllControls(dialog).OfType<ComboBox>().LastOrDefault(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown);
             Button ok = AllControls(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && b == dialog.AcceptButton);
             if (name == null || ok == null) return false;
-            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
             Control view = AllControls(dialog).FirstOrDefault(c => c.GetType().Name == "MWFFileView");
-            object creator = view?.GetType().GetField("thumbCreator", flags).GetValue(view);
-            if (view != null && creator == null) return false;
-            object thumbLock = creator?.GetType().GetField("lockobject", flags).GetValue(creator);
-            if (thumbLock != null && !System.Threading.Monitor.TryEnter(thumbLock)) return false;
+            object thumbLock = null;
+            if (view != null)
+            {
+                object creator = Field<object>(view, "thumbCreator");
+                if (creator == null) return false;
+                thumbLock = Field<object>(creator, "lockobject");
+                if (!System.Threading.Monitor.TryEnter(thumbLock)) return false;
+            }
             try
             {
                 name.Text = fileName;
