@@ -297,9 +297,12 @@ namespace 非建筑物阴影剔除
                     // 100.
                     pTransform.Rotate(pPoint2, pLine.Angle * -1);
 
-                    //求外接矩形面积
+                    //求外接矩形面积，矩形转回原来的角度再保存
                     Areas.Add((pGeo.Envelope as IArea).Area);
-                    Geometrys.Add(pGeo.Envelope);
+                    IPolygon pRectangle = new PolygonClass();
+                    (pRectangle as ISegmentCollection).SetRectangle(pGeo.Envelope);
+                    (pRectangle as ITransform2D).Rotate(pPoint2, pLine.Angle);
+                    Geometrys.Add(pRectangle);
 
                     //还原旋转角度
                     pTransform.Rotate(pPoint2, pLine.Angle);

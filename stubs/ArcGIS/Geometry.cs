@@ -47,7 +47,7 @@ namespace ESRI.ArcGIS.Geometry
         void AddPoint(IPoint inPoint, ref object before, ref object after);
         void UpdatePoint(int index, IPoint inPoint);
     }
-    public interface ISegmentCollection { int SegmentCount { get; } ISegment get_Segment(int index); }
+    public interface ISegmentCollection { int SegmentCount { get; } ISegment get_Segment(int index); void SetRectangle(IEnvelope inEnvelope); }
     public interface ISegment { IPoint FromPoint { get; } IPoint ToPoint { get; } }
     public interface ILine : ISegment { double Angle { get; } }
     public interface ITopologicalOperator
@@ -342,6 +342,7 @@ namespace ESRI.ArcGIS.Geometry
             }
             throw new ArgumentOutOfRangeException(nameof(index));
         }
+        public void SetRectangle(IEnvelope inEnvelope) => ((INtsGeometry)this).SetNts(GeoOps.Nts(inEnvelope));
 
         public bool IsEmpty => Nts.IsEmpty;
         public esriGeometryType GeometryType => esriGeometryType.esriGeometryPolygon;
