@@ -51,11 +51,10 @@ namespace 非建筑物阴影剔除
             IFeatureCursor pFeaturecrs_shadow2 = pFeaturedic2.Search(null, false);
             IFeature pFeaturedic2_shadow = pFeaturecrs_shadow2.NextFeature();
             List<int[]> listDivision = new List<int[]> { };
+            // When no shadow has the linked id there is no cut result, and null is returned.
+            cut_shadow_result = null;
             while (pFeaturedic2_shadow != null)
             {
-                // cut_shadow_result is overwritten by each shadow read, so when no shadow has the
-                // linked id the method returns the last shadow's own shape uncut.
-                cut_shadow_result = pFeaturedic2_shadow.Shape;
                 int shadow_obj_id2 = pFeaturedic2_shadow.Fields.FindField("OBJECTID");
                 string shadow_obj_id_value2 = (pFeaturedic2_shadow.get_Value(shadow_obj_id2)).ToString();
 
