@@ -919,8 +919,11 @@ namespace 非建筑物阴影剔除
                 pEngineEditor.EnableUndoRedo(true);
                 pEngineEditor.StartEditing(pWorkspace, pMap);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // 没能开始编辑：编辑按钮恢复原状，并告诉用户
+                ChangeButtonState(false);
+                MessageBox.Show("开始编辑失败：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         #endregion

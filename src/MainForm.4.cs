@@ -32,8 +32,9 @@ namespace 非建筑物阴影剔除
                 pCommand.OnClick();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("保存编辑失败：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         //结束编辑
@@ -51,8 +52,9 @@ namespace 非建筑物阴影剔除
                 axMapControl1.CurrentTool = null;
                 axMapControl1.MousePointer = esriControlsMousePointer.esriPointerDefault;
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show("结束编辑失败：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         //编辑图层 事件
