@@ -553,14 +553,15 @@ namespace 非建筑物阴影剔除
             for (int k = 0; k < test2.Length; k++)
             {
                 // Zero lengths are left out of both the sum and the count. For example, lengths 0,
-                // 4 and 6 give 10 / 2 = 5.00. If every length is zero or the ID has no lines, this
-                // is 0/0 and NaN is written.
+                // 4 and 6 give 10 / 2 = 5.00. If every length is zero or the ID has no lines, there
+                // is no mean, and nothing is written.
                 if (test2[k] != 0)
                 {
                     laenght3++;
                     sum3 = sum3 + test2[k];
                 }
             }
+            if (laenght3 == 0) return;
             mean3 = Math.Round(sum3 / laenght3, 2);
             //匹配中值长度
             IFeatureCursor pThirdCursor = pfeatureclass.Search(null, false);
@@ -613,6 +614,7 @@ namespace 非建筑物阴影剔除
                     sum3 = sum3 + test2[k];
                 }
             }
+            if (laenght3 == 0) return;
             mean3 = Math.Round(sum3 / laenght3, 2);
             //匹配中值长度
             IFeatureCursor pThirdCursor = pfeatureclass.Search(null, false);
@@ -655,8 +657,9 @@ namespace 非建筑物阴影剔除
             double[] test5 = test2.ToArray();
             Array.Sort(test5);
             // Integer division picks the upper of the two middle values when the count is even.
-            // For example, [2, 3, 5, 7] gives index 2, so 5, not 4. With no lines for this ID the
-            // array is empty, and indexing it throws.
+            // For example, [2, 3, 5, 7] gives index 2, so 5, not 4. With no lines for this ID there
+            // is no median, and nothing is written.
+            if (test5.Length == 0) return;
             int mid = Convert.ToInt32(test5.Length / 2);
             double mid5 = test5[mid];
 

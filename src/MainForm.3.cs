@@ -624,8 +624,13 @@ namespace 非建筑物阴影剔除
                 Array.Sort(array);
 
                 // Integer division picks the upper middle for even counts. For [1, 2, 3, 4], index
-                // 2 gives 3. An ID with no lines leaves the array empty, and array[0] throws
-                // IndexOutOfRangeException.
+                // 2 gives 3. An ID with no lines has no median, and its polygons are left as they
+                // are.
+                if (array.Length == 0)
+                {
+                    i++;
+                    continue;
+                }
                 int size = Convert.ToInt32(array.Length / 2);
                 double result2 = array[size];
 

@@ -110,6 +110,17 @@ namespace 非建筑物阴影剔除.Tests
         }
 
         [Fact]
+        public void MedianSkipsAShadowWithoutLines()
+        {
+            // 阴影 1 没有平行线：它的中值不写，阴影 2 照常得到中值
+            MainForm form = AnalysisMap((2, 4));
+            TestHelper.Click(form, "中值计算ToolStripMenuItem");
+            Assert.Equal(0, Shadow(form, 1, "median"));
+            Assert.Equal(4, Shadow(form, 2, "median"));
+            form.Close();
+        }
+
+        [Fact]
         public void ComplexTerrainTakesEndElevationsFromTheNearestContours()
         {
             MainForm form = AnalysisMap((1, 10), (1, 10), (2, 10));
