@@ -332,6 +332,15 @@ namespace 非建筑物阴影剔除
                 int ePointZ = f1.Fields.FindField("ePointZ");
                 double eHeight = Convert.ToDouble(f1.get_Value(ePointZ).ToString());
 
+                // 端点高程仍为 0，说明搜索半径内没有等高线，这条线求不出高差，删除它，
+                // 免得 0 被当作真实高程拉偏均值
+                if (sHeight == 0 || eHeight == 0)
+                {
+                    f1.Delete();
+                    f1 = fc.NextFeature();
+                    continue;
+                }
+
                 int findDifferentZ = f1.Fields.FindField("differentZ");
                 // Start minus end, so the sign follows the line's digitized direction. For
                 // example, 105 at the start and 100 at the end gives 5.
@@ -343,7 +352,7 @@ namespace 非建筑物阴影剔除
             }
         }
 
-        // For each ID: average the height differences, remove outliers, then match
+        // For each ID: remove outliers, average the height differences, then match
         public void averageValue1(IFeatureClass featureclass, IFeatureClass pfeatureclass)
         {
             // ii becomes the largest ID in the vector layer, and never less than 1. IDs 1..ii are
@@ -369,6 +378,16 @@ namespace 非建筑物阴影剔除
 
             while (i <= ii)
             {
+                // 先剔除粗差，再对剩下的线求高差均值
+                pautaCriterion1(featureclass, i);
+
+                // k1 holds the number of deletions from the first pass. A second pass runs only if
+                // the first removed something, so there are at most two passes.
+                if (k1 != 0)
+                {
+                    pautaCriterion1(featureclass, i);
+                }
+
                 List<double> piexlsValue = new List<double>();
                 List<IFeature> ifeatrue1 = new List<IFeature>();
                 piexlsValue.Clear();
@@ -400,20 +419,14 @@ namespace 非建筑物阴影剔除
                     sum += d;
                 }
 
-                // The mean is taken before outliers are removed. An ID with no lines gives 0/0,
-                // which is NaN.
+                // The mean is taken after outliers are removed. An ID with no lines has no mean
+                // (0/0), so its ZHeight is left as it is.
                 double arrayAverage = Math.Round(sum / array.Length, 2);
 
-                pautaCriterion1(featureclass, i);
-
-                // k1 holds the number of deletions from the first pass. A second pass runs only if
-                // the first removed something, so there are at most two passes.
-                if (k1 != 0)
+                if (array.Length > 0)
                 {
-                    pautaCriterion1(featureclass, i);
+                    matchPolylinePolygon1(featureclass, pfeatureclass, i, arrayAverage);
                 }
-
-                matchPolylinePolygon1(featureclass, pfeatureclass, i, arrayAverage);
 
                 i++;
             }
@@ -462,10 +475,10 @@ namespace 非建筑物阴影剔除
                 Sigma += powNum;
             }
 
-            // The threshold is sqrt(3·Σ(x−mean)²/(n−1)). For 1, 2, 3 the mean is 2 and Σ is 2,
-            // giving sqrt(3) ≈ 1.73. With one value, 0/0 is NaN, so no comparison succeeds and
-            // nothing is deleted.
-            double gross = Math.Sqrt(Sigma / (array.Length - 1) * 3);
+            // The threshold is 3·sqrt(Σ(x−mean)²/(n−1)), three sample deviations. For 1, 2, 3 the
+            // mean is 2 and Σ is 2, giving 3. With one value, 0/0 is NaN, so no comparison
+            // succeeds and nothing is deleted.
+            double gross = 3 * Math.Sqrt(Sigma / (array.Length - 1));
 
             // An update cursor is needed so DeleteFeature removes the row the cursor is on.
             IFeatureCursor pFeatureCursor1 = featureclass.Update(null, false);

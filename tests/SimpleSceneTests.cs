@@ -144,6 +144,29 @@ namespace 非建筑物阴影剔除.Tests
         }
 
         [Fact]
+        public void ComplexTerrainKeepsLinesWithinThreeSigmaAndDropsLinesWithoutAnEndContour()
+        {
+            // 阴影 1 的十条线高差为 0×9 与 10：均值 1，σ=√10，10 偏离 9 < 3σ，应保留；
+            // 阴影 2 的第二条线终点 20.5 以内没有等高线，不能求高差
+            var lines = Enumerable.Repeat((1.0, 10.0), 10).Concat(new[] { (2.0, 10.0), (2.0, 40.0) }).ToArray();
+            MainForm form = AnalysisMap(lines);
+            string data = Path.Combine(Directory.GetCurrentDirectory(), "..", "..", "data");
+            TestHelper.WriteShapefile(data, "等高线",
+                (Line(-1, 0.3, 8.5, 0.3), new object[] { "Contour", 100.0 }),
+                (Line(8.5, 0.2, 12, 0.2), new object[] { "Contour", 110.0 }),
+                (Line(-1, 9.8, 12, 9.8), new object[] { "Contour", 100.0 }));
+            form.axMapControl1.AddShapeFile(data, "等高线.shp");
+
+            TestHelper.Click(form, "复杂地形ToolStripMenuItem");
+
+            var rows = TestHelper.Rows(form, "裁剪分析结果");
+            Assert.Equal(Enumerable.Repeat(0.0, 9).Concat(new[] { 10.0, 10.0 }), rows.Select(r => (double)r["differentZ"]));
+            Assert.Equal(1, Shadow(form, 1, "ZHeight"));
+            Assert.Equal(10, Shadow(form, 2, "ZHeight"));
+            form.Close();
+        }
+
+        [Fact]
         public void HeightCalculationOpensItsWindow()
         {
             TestHelper.NewWorkDir();
