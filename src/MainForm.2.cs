@@ -408,11 +408,10 @@ namespace 非建筑物阴影剔除
                         IPolygon linePolygon = pClipGeo as IPolygon;
                         IRelationalOperator pRSP1 = linePolygon as IRelationalOperator;
                         bool flag = false;
-                        // Overlaps is true only when the two areas partly cover each other. An
-                        // outline that lies wholly inside a shadow, holds one, equals one or only
-                        // touches one does not count. Such an outline is treated as overlapping
-                        // nothing and gets a buffer drawn.
-                        flag = pRSP1.Overlaps(polygon);
+                        // The outline overlaps a shadow when the two areas partly cover each
+                        // other, or when one lies wholly inside the other (an equal one included).
+                        // An outline that only touches a shadow does not count.
+                        flag = pRSP1.Overlaps(polygon) || pRSP1.Contains(polygon) || (polygon as IRelationalOperator).Contains(pClipGeo);
                         if (flag)
                         {
                             // A shadow is added once for each outline it overlaps, so the count
