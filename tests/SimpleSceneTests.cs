@@ -147,7 +147,7 @@ namespace 非建筑物阴影剔除.Tests
         public void ComplexTerrainKeepsLinesWithinThreeSigmaAndDropsLinesWithoutAnEndContour()
         {
             // 阴影 1 的十条线高差为 0×9 与 10：均值 1，σ=√10，10 偏离 9 < 3σ，应保留；
-            // 阴影 2 的第二条线终点 20.5 以内没有等高线，不能求高差
+            // 阴影 2 的第二条线终点 20.5 以内没有等高线，求不出高差，被删除
             var lines = Enumerable.Repeat((1.0, 10.0), 10).Concat(new[] { (2.0, 10.0), (2.0, 40.0) }).ToArray();
             MainForm form = AnalysisMap(lines);
             string data = Path.Combine(Directory.GetCurrentDirectory(), "..", "..", "data");
