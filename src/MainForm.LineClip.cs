@@ -35,10 +35,10 @@ namespace 非建筑物阴影剔除
             IFieldEdit pFieldEdit = (IFieldEdit)pField;
             pFieldEdit.Name_2 = "shape";
             pFieldEdit.Type_2 = esriFieldType.esriFieldTypeGeometry;
-            IGeometryDef pGemetryDef = new GeometryDefClass();
-            IGeometryDefEdit pGemetryDefEdit = (IGeometryDefEdit)pGemetryDef;
-            pGemetryDefEdit.GeometryType_2 = esriGeometryType.esriGeometryPolyline;
-            pGemetryDefEdit.SpatialReference_2 = axMapControl1.SpatialReference;
+            IGeometryDef pGeometryDef = new GeometryDefClass();
+            IGeometryDefEdit pGeometryDefEdit = (IGeometryDefEdit)pGeometryDef;
+            pGeometryDefEdit.GeometryType_2 = esriGeometryType.esriGeometryPolyline;
+            pGeometryDefEdit.SpatialReference_2 = axMapControl1.SpatialReference;
             IMap pMap = axMapControl1.Map;
 
             ILayer pLayer = axMapControl1.get_Layer(0);
@@ -58,7 +58,7 @@ namespace 非建筑物阴影剔除
             IProjectedCoordinateSystem pPS = pSR as IProjectedCoordinateSystem;
             ISpatialReferenceFactory2 m_pSpatialReferenceFactory = new SpatialReferenceEnvironmentClass();
             IProjectedCoordinateSystem m_pProjCoordinateSystem = m_pSpatialReferenceFactory as IProjectedCoordinateSystem;
-            pFieldEdit.GeometryDef_2 = pGemetryDef;
+            pFieldEdit.GeometryDef_2 = pGeometryDef;
             pFieldsEdit.AddField(pField);
             //添加属性字段
             string[] names = {"编号","长度", "sPointZ", "ePointZ", "differentZ", "startX", "startY", "endX", "endY" }; ;
@@ -100,7 +100,7 @@ namespace 非建筑物阴影剔除
                 IRasterDataset rasterLayer = rasterWorkSpace.OpenRasterDataset(name);
                 IRasterPyramid3 rasPyramid = rasterLayer as IRasterPyramid3;
                 // The dataset is kept on the form for later steps.
-                m_rasterDatst = rasterLayer;
+                m_rasterDataset = rasterLayer;
                 IRasterLayer rAsterLayer = new RasterLayer();
                 rAsterLayer.CreateFromDataset(rasterLayer);
                 axMapControl1.AddLayer(rAsterLayer);
@@ -247,7 +247,7 @@ namespace 非建筑物阴影剔除
             }
 
             List<double> lineLengths = new List<double>();
-            List<IFeature> feacture = new List<IFeature>();
+            List<IFeature> features = new List<IFeature>();
             //以每个id为单位提取平行线，按拉依达准则剔除异常线段
             for (int i = 1; i <= minResult; i++) {
                 lineLengths.Clear();
@@ -266,7 +266,7 @@ namespace 非建筑物阴影剔除
                     if (Id == i)
                     {
                         lineLengths.Add(lineLength);
-                        feacture.Add(featOutput);
+                        features.Add(featOutput);
                     }
                     featOutput = featureCursor.NextFeature();
                 }
@@ -315,7 +315,7 @@ namespace 非建筑物阴影剔除
             }
 
             List<double> lineLengths = new List<double>();
-            List<IFeature> feacture = new List<IFeature>();
+            List<IFeature> features = new List<IFeature>();
             //以每个id为单位提取平行线，计算平均长度并赋值给对应阴影
             for (int i = 1; i <= minResult; i++)
             {
@@ -333,7 +333,7 @@ namespace 非建筑物阴影剔除
                     if (Id == i)
                     {
                         lineLengths.Add(lineLength);
-                        feacture.Add(featOutput);
+                        features.Add(featOutput);
                     }
                     featOutput = featureCursor.NextFeature();
                 }
@@ -381,7 +381,7 @@ namespace 非建筑物阴影剔除
         // 根据矢量数据得到缓冲区
         public void createBuffer(IFeatureLayer featurelayer, IFeatureLayer pfeaturelayer)
         {
-            List<IFeature> feacture = new List<IFeature>();
+            List<IFeature> features = new List<IFeature>();
             IActiveView pActiveView = axMapControl1.Map as IActiveView;
             IGraphicsContainer pGraphicsContainer = pActiveView as IGraphicsContainer;
             IFeatureClass pFeatureClass = featurelayer.FeatureClass;
@@ -416,7 +416,7 @@ namespace 非建筑物阴影剔除
                         {
                             // A shadow is added once for each outline it overlaps, so the count
                             // shown afterwards counts overlapping pairs, not distinct shadows.
-                            feacture.Add(pLineFeature);
+                            features.Add(pLineFeature);
                             isNonselect = false;
                         }
                         pLineFeature = featureCursor.NextFeature();
@@ -454,7 +454,7 @@ namespace 非建筑物阴影剔除
                     pF = pCursor.NextFeature();
                 
             }
-            string stred = feacture.Count.ToString();
+            string stred = features.Count.ToString();
             MessageBox.Show(stred);
             pActiveView.PartialRefresh(esriViewDrawPhase.esriViewGraphics, null, null);//刷新地图,没有刷新会导致画出来的面不显示
         }
@@ -513,8 +513,8 @@ namespace 非建筑物阴影剔除
                 {
                     int indexLength = f3.Fields.FindField("长度");
                     double lineLength = Convert.ToDouble(f3.get_Value(indexLength));
-                    double discrition = Math.Abs(lineLength - mean);
-                    if (discrition > 3 * sqrtDev)
+                    double deviation = Math.Abs(lineLength - mean);
+                    if (deviation > 3 * sqrtDev)
                     {
                         pCursor3.DeleteFeature();//删除不符合的线段
                         k1 = k1 + 1;
@@ -531,7 +531,7 @@ namespace 非建筑物阴影剔除
         {
             arr2.Clear();
             double sum3 = 0;//求平均平行线长度
-            int laenght3 = 0;//平行线数目
+            int count3 = 0;//平行线数目
             double mean3 = 0;
             IFeatureCursor featurecursor = featureclass.Search(null, false);
             IFeature featObject = featurecursor.NextFeature();
@@ -556,12 +556,12 @@ namespace 非建筑物阴影剔除
                 // is no mean, and nothing is written.
                 if (test2[k] != 0)
                 {
-                    laenght3++;
+                    count3++;
                     sum3 = sum3 + test2[k];
                 }
             }
-            if (laenght3 == 0) return;
-            mean3 = Math.Round(sum3 / laenght3, 2);
+            if (count3 == 0) return;
+            mean3 = Math.Round(sum3 / count3, 2);
             //匹配中值长度
             IFeatureCursor pThirdCursor = pfeatureclass.Search(null, false);
             IFeature thirdf = pThirdCursor.NextFeature();
@@ -587,7 +587,7 @@ namespace 非建筑物阴影剔除
             // This computes exactly what matchPolylinePolygon computes.
             arr2.Clear();
             double sum3 = 0;//求平均平行线长度
-            int laenght3 = 0;//平行线数目
+            int count3 = 0;//平行线数目
             double mean3 = 0;
             IFeatureCursor featurecursor = featureclass.Search(null, false);
             IFeature featObject = featurecursor.NextFeature();
@@ -609,12 +609,12 @@ namespace 非建筑物阴影剔除
             {
                 if (test2[k] != 0)
                 {
-                    laenght3++;
+                    count3++;
                     sum3 = sum3 + test2[k];
                 }
             }
-            if (laenght3 == 0) return;
-            mean3 = Math.Round(sum3 / laenght3, 2);
+            if (count3 == 0) return;
+            mean3 = Math.Round(sum3 / count3, 2);
             //匹配中值长度
             IFeatureCursor pThirdCursor = pfeatureclass.Search(null, false);
             IFeature thirdf = pThirdCursor.NextFeature();

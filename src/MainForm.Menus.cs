@@ -394,8 +394,8 @@ namespace 非建筑物阴影剔除
         //获得树状图高度-已淘汰
         private void 高度计算ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            HeightCalculation formHight = new HeightCalculation();
-            formHight.Show();
+            HeightCalculation formHeight = new HeightCalculation();
+            formHeight.Show();
         }
         private void axMapControl1_OnMouseDown(object sender, IMapControlEvents2_OnMouseDownEvent e)
         {
@@ -445,11 +445,11 @@ namespace 非建筑物阴影剔除
         {
         }
         //获取所有图层的多边形数据
-        public List<IFeature> getAllploygon_buildinglayer(ESRI.ArcGIS.Carto.ILayer pLayer, List<IFeature> allPolygoes)
+        public List<IFeature> getAllpolygon_buildinglayer(ESRI.ArcGIS.Carto.ILayer pLayer, List<IFeature> allPolygons)
         {
             // The caller's list is cleared and refilled, and that same instance is returned. An
             // empty where clause matches every feature, so an empty class gives an empty list.
-            allPolygoes.Clear();
+            allPolygons.Clear();
             IFeatureLayer pFeatureLayerc = pLayer as IFeatureLayer;
             IFeatureClass pFeatureClasslayer = pFeatureLayerc.FeatureClass;
             IQueryFilter pQueryFilterlayer = new QueryFilterClass();
@@ -460,21 +460,21 @@ namespace 非建筑物阴影剔除
             IFeature pFeaturelayer = pFeatureCursorlayer.NextFeature();
             while (pFeaturelayer != null)
             {
-                allPolygoes.Add(pFeaturelayer);
+                allPolygons.Add(pFeaturelayer);
                 pFeaturelayer = pFeatureCursorlayer.NextFeature();
             }
-            return allPolygoes;
+            return allPolygons;
         }
         //获取多边形上指点高度
         public List<double> get_polygon_point(IPolygon polygon)
         {
-            IPointCollection pointColction1 = polygon as IPointCollection;
+            IPointCollection pointCollection1 = polygon as IPointCollection;
             List<double> lengthValues = new List<double>();
             List<double> heightValues = new List<double>();//获取高度值
             List<double> value = new List<double>();
-            for (int i = 0; i < pointColction1.PointCount; i++)
+            for (int i = 0; i < pointCollection1.PointCount; i++)
             {
-                IPoint point1 = pointColction1.get_Point(i);
+                IPoint point1 = pointCollection1.get_Point(i);
                 lengthValues.Add(Convert.ToDouble(point1.X.ToString()));
                 heightValues.Add(Convert.ToDouble(point1.Y.ToString()));
             }

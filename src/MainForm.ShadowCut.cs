@@ -227,9 +227,9 @@ namespace 非建筑物阴影剔除
         public void merge_building_shadow(ILayer featurelayer_building, ILayer featurelayer_shadow)
         {
             List<IFeature> building_area = new List<IFeature>();
-            building_area = getAllploygon_buildinglayer(featurelayer_building, building_area);
+            building_area = getAllpolygon_buildinglayer(featurelayer_building, building_area);
             List<IFeature> shadow = new List<IFeature>();
-            shadow = getAllploygon_buildinglayer(featurelayer_shadow, shadow);
+            shadow = getAllpolygon_buildinglayer(featurelayer_shadow, shadow);
 
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
@@ -437,7 +437,7 @@ namespace 非建筑物阴影剔除
         /// <summary>
         /// 建筑物聚合 指定的线转为polline
         /// </summary>
-        public void point_buffer_lolyline(double distance, string[,] id_build_shadow)
+        public void point_buffer_polyline(double distance, string[,] id_build_shadow)
         {
             ILayer pLayer = this.axMapControl1.get_Layer(0);
             ILayer pLayer1 = this.axMapControl1.get_Layer(0);

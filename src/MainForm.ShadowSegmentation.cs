@@ -316,9 +316,9 @@ namespace 非建筑物阴影剔除
                 if (pFeatureClass.Fields.FindField(fieldName) <= -1)
                 {
                     IField pField = new FieldClass();
-                    IFieldEdit pFeildEdit = pField as IFieldEdit;
-                    pFeildEdit.Name = fieldName;
-                    pFeildEdit.Type = esriFieldType.esriFieldTypeString;
+                    IFieldEdit pFieldEdit = pField as IFieldEdit;
+                    pFieldEdit.Name = fieldName;
+                    pFieldEdit.Type = esriFieldType.esriFieldTypeString;
                     IClass pClass = pFeatureClass as IClass;
                     pClass.AddField(pField);
                 }
@@ -350,7 +350,7 @@ namespace 非建筑物阴影剔除
                     if (layerName2.Contains("build"))
                     {
                         List<IFeature> saveBuildOrshadow = new List<IFeature> { };
-                        saveBuildOrshadow = getAllploygon_buildinglayer(layer, saveBuildOrshadow);
+                        saveBuildOrshadow = getAllpolygon_buildinglayer(layer, saveBuildOrshadow);
                         polygons = saveBuildOrshadow.Count;
                         for (int j = 0; j < saveBuildOrshadow.Count; j++)
                         {
@@ -367,7 +367,7 @@ namespace 非建筑物阴影剔除
                     if (layerName2.Contains("shadow"))
                     {
                         List<IFeature> saveBuildOrshadow = new List<IFeature> { };
-                        saveBuildOrshadow = getAllploygon_buildinglayer(layer, saveBuildOrshadow);
+                        saveBuildOrshadow = getAllpolygon_buildinglayer(layer, saveBuildOrshadow);
                         for (int j = 0; j < saveBuildOrshadow.Count; j++)
                         {
                             IGeometry shape_p = saveBuildOrshadow[j].Shape;
@@ -654,7 +654,7 @@ namespace 非建筑物阴影剔除
             string[,] id_build_shadow = getRasterAttribute_and_parallellines1(layer_building, layer_shadow, build_number);
             get_parallellines(angle, distance, layer_parallel_line);
             get_polygon_point_buffer(layer_building, distance, layer_polygon_point, layer_cut_line);
-            point_buffer_lolyline(distance, id_build_shadow);
+            point_buffer_polyline(distance, id_build_shadow);
             cut_shadow_with_polyline(id_build_shadow, layer_shadow, layer_cut_line);
 
             #region 切割结果重新编号

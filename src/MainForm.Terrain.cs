@@ -388,9 +388,9 @@ namespace 非建筑物阴影剔除
                     pautaCriterion1(featureclass, i);
                 }
 
-                List<double> piexlsValue = new List<double>();
-                List<IFeature> ifeatrue1 = new List<IFeature>();
-                piexlsValue.Clear();
+                List<double> zValues = new List<double>();
+                List<IFeature> features = new List<IFeature>();
+                zValues.Clear();
 
                 // Each ID scans the whole analysis layer, so the cost grows with max ID times line
                 // count. Lines are grouped by 编号 equal to the polygon ID.
@@ -405,16 +405,16 @@ namespace 非建筑物阴影剔除
 
                     if (result1 == i)
                     {
-                        piexlsValue.Add(zHeight);
-                        ifeatrue1.Add(pFeature);
+                        zValues.Add(zHeight);
+                        features.Add(pFeature);
                     }
 
                     pFeature = pF2Cursor2.NextFeature();
                 }
 
-                double[] array = piexlsValue.ToArray();
+                double[] array = zValues.ToArray();
                 double sum = 0.0;
-                foreach (double d in piexlsValue)
+                foreach (double d in zValues)
                 {
                     sum += d;
                 }
@@ -511,8 +511,8 @@ namespace 非建筑物阴影剔除
 
         public void matchPolylinePolygon1(IFeatureClass featureclass, IFeatureClass pfeatureclass, int i, double result)
         {
-            IFeatureCursor pFCusror1 = pfeatureclass.Search(null, false);
-            IFeature pFeature1 = pFCusror1.NextFeature();
+            IFeatureCursor pFCursor1 = pfeatureclass.Search(null, false);
+            IFeature pFeature1 = pFCursor1.NextFeature();
             while (pFeature1 != null)
             {
                 int indexId = pFeature1.Fields.FindField("ID");
@@ -524,7 +524,7 @@ namespace 非建筑物阴影剔除
                     pFeature1.set_Value(fldindex, result);
                     pFeature1.Store();
                 }
-                pFeature1 = pFCusror1.NextFeature();
+                pFeature1 = pFCursor1.NextFeature();
             }
         }
 
@@ -610,7 +610,7 @@ namespace 非建筑物阴影剔除
             while (i <= ii)
             {
                 List<double> sValue = new List<double>();
-                List<IFeature> ifeatrue1 = new List<IFeature>();
+                List<IFeature> features = new List<IFeature>();
                 sValue.Clear();
 
                 IFeatureCursor pF2Cursor2 = featureclass.Search(null, false);
@@ -626,7 +626,7 @@ namespace 非建筑物阴影剔除
                     if (result1 == i)
                     {
                         sValue.Add(pianL);
-                        ifeatrue1.Add(pFeature);
+                        features.Add(pFeature);
                     }
 
                     pFeature = pF2Cursor2.NextFeature();
@@ -695,7 +695,7 @@ namespace 非建筑物阴影剔除
             while (i <= ii)
             {
                 List<double> sValue = new List<double>();
-                List<IFeature> ifeatrue1 = new List<IFeature>();
+                List<IFeature> features = new List<IFeature>();
                 sValue.Clear();
 
                 matchPolylinePolygon2(featureclass, pfeatureclass, i);
@@ -731,7 +731,7 @@ namespace 非建筑物阴影剔除
             while (i <= ii)
             {
                 List<double> sValue = new List<double>();
-                List<IFeature> ifeatrue1 = new List<IFeature>();
+                List<IFeature> features = new List<IFeature>();
                 sValue.Clear();
 
                 IFeatureCursor pF2Cursor2 = featureclass.Search(null, false);
@@ -747,7 +747,7 @@ namespace 非建筑物阴影剔除
                     if (result1 == i)
                     {
                         sValue.Add(pianL);
-                        ifeatrue1.Add(pFeature);
+                        features.Add(pFeature);
                     }
 
                     pFeature = pF2Cursor2.NextFeature();
@@ -771,8 +771,8 @@ namespace 非建筑物阴影剔除
                 {
                     if (range1 > array[x])
                     {
-                        int positon1 = Array.IndexOf(array, array[x]);
-                        Array.Clear(array, positon1, 1);
+                        int position1 = Array.IndexOf(array, array[x]);
+                        Array.Clear(array, position1, 1);
                     }
                 }
 

@@ -84,12 +84,12 @@ namespace 非建筑物阴影剔除
 
         private string nameRaster;
 
-        private IRasterDataset m_rasterDatst = null;
+        private IRasterDataset m_rasterDataset = null;
         private int k1 = 0;
         private Boolean direction = false;
         private string filePaths;
         int build_number;
-        List<IFeature> allPolygoe = new List<IFeature>();
+        List<IFeature> allPolygon = new List<IFeature>();
         List<double> arr2 = new List<double>();
         private List<IFeature> allPolyline = new List<IFeature>();
 
@@ -250,20 +250,20 @@ namespace 非建筑物阴影剔除
             }
         }
         /// <summary>
-        /// Needs allPolygoe filled by getAllPolyline and the field already added. Each feature is
+        /// Needs allPolygon filled by getAllPolyline and the field already added. Each feature is
         /// stored one by one.
         /// </summary>
         public void getArea(string name)
         {
-            for (int i = 0; i < allPolygoe.Count; i++)
+            for (int i = 0; i < allPolygon.Count; i++)
             {
-                IGeometry pGeometry = allPolygoe[i].Shape;
+                IGeometry pGeometry = allPolygon[i].Shape;
                 IPolygon pPolygon = pGeometry as IPolygon;
                 IArea pArea = pPolygon as IArea;
                 // Area in squared map units, rounded to 2 decimals: 12.3467 becomes 12.35.
                 double polyArea = Math.Round(pArea.Area, 2);
-                int ShbArea = allPolygoe[i].Fields.FindField(name);
-                IFeature CurFeat = allPolygoe[i];
+                int ShbArea = allPolygon[i].Fields.FindField(name);
+                IFeature CurFeat = allPolygon[i];
                 CurFeat.set_Value(ShbArea, polyArea);
                 CurFeat.Store();
             }
@@ -273,7 +273,7 @@ namespace 非建筑物阴影剔除
         {
             // Cleared first so that repeated runs don't append the same features twice. Only the
             // top layer (index 0) is read, and the empty where clause selects every feature.
-            allPolygoe.Clear();
+            allPolygon.Clear();
             ILayer pLayer = axMapControl1.get_Layer(0);
             IFeatureLayer pFeatureLayer = pLayer as IFeatureLayer;
             IFeatureClass pFeatureClass = pFeatureLayer.FeatureClass;
@@ -285,9 +285,9 @@ namespace 非建筑物阴影剔除
             IFeature pFeature;
             while ((pFeature = pFeatureCursor.NextFeature()) != null)
             {
-                allPolygoe.Add(pFeature);
+                allPolygon.Add(pFeature);
             }
-            return allPolygoe;
+            return allPolygon;
         }
 
         #region 获取高度信息
