@@ -54,7 +54,7 @@ namespace 非建筑物阴影剔除
 
             // Each row is read as column 0 = building OBJECTID and column 1 = shadow OBJECTID, and
             // only rows 0 to build_number - 1 are used.
-            string[,] result = getRasterAttribute_and_parallellines1(pLayer, pLayer2, build_number);
+            string[,] result = get_id_build_shadow(pLayer, pLayer2, build_number);
             // 将阴影对应的阴影长度赋值到建筑物面要素表上
             for (int i = 0; i < build_number; i++)
             {

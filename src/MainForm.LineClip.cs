@@ -97,13 +97,13 @@ namespace 非建筑物阴影剔除
                 IWorkspaceFactory workSpaceFactory = new RasterWorkspaceFactoryClass();
                 IWorkspace workSpace = workSpaceFactory.OpenFromFile(path, 0);
                 IRasterWorkspace rasterWorkSpace = (IRasterWorkspace)workSpace;
-                IRasterDataset rasterLayer = rasterWorkSpace.OpenRasterDataset(name);
-                IRasterPyramid3 rasPyramid = rasterLayer as IRasterPyramid3;
+                IRasterDataset rasterDataset = rasterWorkSpace.OpenRasterDataset(name);
+                IRasterPyramid3 rasPyramid = rasterDataset as IRasterPyramid3;
                 // The dataset is kept on the form for later steps.
-                m_rasterDataset = rasterLayer;
-                IRasterLayer rAsterLayer = new RasterLayer();
-                rAsterLayer.CreateFromDataset(rasterLayer);
-                axMapControl1.AddLayer(rAsterLayer);
+                m_rasterDataset = rasterDataset;
+                IRasterLayer rasterLayer = new RasterLayer();
+                rasterLayer.CreateFromDataset(rasterDataset);
+                axMapControl1.AddLayer(rasterLayer);
                 Refresh();
             }
         }
@@ -141,18 +141,18 @@ namespace 非建筑物阴影剔除
             inputName.ShapeType = pInputFeatureClass.ShapeType;
             inputName.ShapeFieldName = pInputFeatureClass.ShapeFieldName;
             inputName.FeatureType = esriFeatureType.esriFTSimple;
-            IWorkspaceName workString = new WorkspaceNameClass();
-            workString.WorkspaceFactoryProgID = "esriDataSourcesFile.ShapefileWorkspaceFactory";
-            workString.PathName = filePath;
+            IWorkspaceName workspaceName = new WorkspaceNameClass();
+            workspaceName.WorkspaceFactoryProgID = "esriDataSourcesFile.ShapefileWorkspaceFactory";
+            workspaceName.PathName = filePath;
             IDatasetName datasetName = (IDatasetName)inputName;
             datasetName.Name = _pFileName;
-            datasetName.WorkspaceName = workString;
+            datasetName.WorkspaceName = workspaceName;
             IBasicGeoprocessor pBasicGeo = new BasicGeoprocessorClass();
             pBasicGeo.SpatialReference = axMapControl1.SpatialReference;
             // The cluster tolerance of 0.01 is in the units of the map's spatial reference. The
             // output keeps the input's shape type, so clipped lines stay polylines.
-            IFeatureClass eliminateFeaturecls = pBasicGeo.Clip(pInputFeatureClass as ITable, true, pClipFeatureClass as ITable, false, 0.01, inputName);
-            return eliminateFeaturecls;
+            IFeatureClass clipFeatureClass = pBasicGeo.Clip(pInputFeatureClass as ITable, true, pClipFeatureClass as ITable, false, 0.01, inputName);
+            return clipFeatureClass;
         }
         // 通过图层名字返回layer
         private ILayer GetLayerByName(string layerName)
@@ -232,16 +232,16 @@ namespace 非建筑物阴影剔除
         // 平行线数据优化Pauta criterion
         public void averageValue(IFeatureClass featureclass, IFeatureClass pfeatureclass) {   
             //寻找id最大的值
-            int minResult = 1;
+            int maxId = 1;
             IFeatureCursor ThirdfeatureCursor = pfeatureclass.Search(null, false);
             IFeature ThirdfeatOutput = ThirdfeatureCursor.NextFeature();
             while (ThirdfeatOutput != null)
             {                
                 int thirdIndexId = ThirdfeatOutput.Fields.FindField("ID");
                 int thirdId = Convert.ToInt32(ThirdfeatOutput.get_Value(thirdIndexId)); //阴影ID                
-                if (thirdId>minResult)
+                if (thirdId>maxId)
                 {
-                    minResult = thirdId;
+                    maxId = thirdId;
                 }
                 ThirdfeatOutput = ThirdfeatureCursor.NextFeature();
             }
@@ -249,7 +249,7 @@ namespace 非建筑物阴影剔除
             List<double> lineLengths = new List<double>();
             List<IFeature> features = new List<IFeature>();
             //以每个id为单位提取平行线，按拉依达准则剔除异常线段
-            for (int i = 1; i <= minResult; i++) {
+            for (int i = 1; i <= maxId; i++) {
                 lineLengths.Clear();
                 // The whole line class is scanned once per ID, so the work grows with (largest ID
                 // × number of lines).
@@ -300,16 +300,16 @@ namespace 非建筑物阴影剔除
         public void averageValue2(IFeatureClass featureclass, IFeatureClass pfeatureclass)
         {
             //寻找id最大的值
-            int minResult = 1;
+            int maxId = 1;
             IFeatureCursor ThirdfeatureCursor = pfeatureclass.Search(null, false);
             IFeature ThirdfeatOutput = ThirdfeatureCursor.NextFeature();
             while (ThirdfeatOutput != null)
             {
                 int thirdIndexId = ThirdfeatOutput.Fields.FindField("ID");
                 int thirdId = Convert.ToInt32(ThirdfeatOutput.get_Value(thirdIndexId)); //阴影ID                
-                if (thirdId > minResult)
+                if (thirdId > maxId)
                 {
-                    minResult = thirdId;
+                    maxId = thirdId;
                 }
                 ThirdfeatOutput = ThirdfeatureCursor.NextFeature();
             }
@@ -317,7 +317,7 @@ namespace 非建筑物阴影剔除
             List<double> lineLengths = new List<double>();
             List<IFeature> features = new List<IFeature>();
             //以每个id为单位提取平行线，计算平均长度并赋值给对应阴影
-            for (int i = 1; i <= minResult; i++)
+            for (int i = 1; i <= maxId; i++)
             {
                 lineLengths.Clear();
                 IFeatureCursor featureCursor = featureclass.Search(null, false);//以指定ID为单位提取

@@ -314,8 +314,8 @@ namespace 非建筑物阴影剔除
             string name1 = "分析结果";
             // Each lookup needs a feature layer with that name. A layer of another kind gives null
             // from the cast, and FeatureClass then throws.
-            IFeatureLayer layerymd = this.GetLayerByName(name1) as IFeatureLayer;
-            IFeatureClass featureClass1 = layerymd.FeatureClass;
+            IFeatureLayer layerAnalysis = this.GetLayerByName(name1) as IFeatureLayer;
+            IFeatureClass featureClass1 = layerAnalysis.FeatureClass;
 
             //获取矢量化shp文件
             string name2 = "矢量化shp";
@@ -367,7 +367,7 @@ namespace 非建筑物阴影剔除
                     layer2 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
             }
-            averageValuess2(layer1.FeatureClass, layer2.FeatureClass);
+            medianValue2(layer1.FeatureClass, layer2.FeatureClass);
         }
         //拉依达准则
         private void 拉依达准则ToolStripMenuItem_Click(object sender, EventArgs e)

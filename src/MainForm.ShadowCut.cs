@@ -314,7 +314,7 @@ namespace 非建筑物阴影剔除
         }
 
 
-        public string[,] getRasterAttribute_and_parallellines1(ILayer featurelayer_building, ILayer featurelayer_shadow, int build_number)
+        public string[,] get_id_build_shadow(ILayer featurelayer_building, ILayer featurelayer_shadow, int build_number)
         {
             IGeometry pGeometry1;
             IGeometry pGeometry2;
@@ -330,7 +330,7 @@ namespace 非建筑物阴影剔除
             int k = 0;
             while (pFeature_0 != null)
             {
-                double length = 0;
+                double maxArea = 0;
                 // Both layers need an OBJECTID field; otherwise FindField gives -1 and reading the
                 // value fails.
                 int index1 = pFeature_0.Fields.FindField("OBJECTID");
@@ -365,18 +365,18 @@ namespace 非建筑物阴影剔除
                         IGeometry Geo1 = polygon.Intersect(pGeometry31, esriGeometryDimension.esriGeometry2Dimension);
                         IPolygon polygon1 = Geo1 as IPolygon;
                         IArea parea = polygon1 as IArea;
-                        double distance = Math.Round(parea.Area, 2);
+                        double area = Math.Round(parea.Area, 2);
 
                         // Strict greater-than keeps the first shadow on a tie, and an intersection
                         // that rounds to 0 is never chosen. Example: areas 3.456 and 12.0 round to
                         // 3.46 and 12, so the second shadow wins. A building with no overlapping
                         // shadow leaves column 1 null.
-                        if (distance > length)
+                        if (area > maxArea)
                         {
                             int index = pFeature_1.Fields.FindField("OBJECTID");
                             string shape_id1 = pFeature_1.get_Value(index).ToString();
                             OBJECTID[k, 1] = shape_id1;
-                            length = (double)distance;
+                            maxArea = area;
                         }
                     }
                     pFeature_1 = pFeatureCursor_1.NextFeature();

@@ -29,16 +29,16 @@ namespace 非建筑物阴影剔除
             ILayer pFeaturedlayers_line = GetLayerByName("平行线");
             
             string id_linked = "0";
-            int shadow_obj_id = pFeature.Fields.FindField("OBJECTID");
-            string shadow_obj_id_value = (pFeature.get_Value(shadow_obj_id)).ToString();
+            int build_obj_id = pFeature.Fields.FindField("OBJECTID");
+            string build_obj_id_value = (pFeature.get_Value(build_obj_id)).ToString();
             // Length counts every cell of the two-column array, so half of it is the row count.
             // Column 0 is matched against this feature's OBJECTID and column 1 gives the linked
             // shadow id. Without a match id_linked stays "0"; with several matches the last row
             // wins.
             for (int i = 0; i < id_build_shadow.Length / 2; i++)
             {
-                string shadow_id = id_build_shadow[i, 0];
-                if (shadow_obj_id_value == shadow_id)
+                string build_id = id_build_shadow[i, 0];
+                if (build_obj_id_value == build_id)
                 {
                     id_linked = id_build_shadow[i, 1];
                 }
@@ -326,7 +326,7 @@ namespace 非建筑物阴影剔除
             }
         }
         //////函数3: 为建筑物和阴影图层的要素写入类别，返回建筑物个数
-        private int GetLayerByName_category(string layerName)
+        private int WriteCategoryByLayerName(string layerName)
         {          
             // Adds the categorys, shadow_len and build_h fields, then writes "building" or
             // "shadow" into categorys for every feature of each matching layer. The count is set
@@ -581,8 +581,8 @@ namespace 非建筑物阴影剔除
             // filePaths is set first because clipLine1 passes it to Clip.
             filePaths = createDirectory();
             // build_number comes from the "build" call. The "shadow" call only writes categories.
-            build_number = GetLayerByName_category("build");
-            GetLayerByName_category("shadow");
+            build_number = WriteCategoryByLayerName("build");
+            WriteCategoryByLayerName("shadow");
 
             // Layer 1 is the fallback when no name matches. Matching is by substring, so the last
             // layer containing "build" wins, and a name holding both words counts as building.
@@ -651,7 +651,7 @@ namespace 非建筑物阴影剔除
             // The id pairs are built before the grid. cut_shadow_with_polyline reads its lines
             // from layer_cut_line, so it runs after the calls that receive that layer.
             merge_building_shadow(layer_building, layer_shadow);
-            string[,] id_build_shadow = getRasterAttribute_and_parallellines1(layer_building, layer_shadow, build_number);
+            string[,] id_build_shadow = get_id_build_shadow(layer_building, layer_shadow, build_number);
             get_parallellines(angle, distance, layer_parallel_line);
             get_polygon_point_buffer(layer_building, distance, layer_polygon_point, layer_cut_line);
             point_buffer_polyline(distance, id_build_shadow);

@@ -52,14 +52,14 @@ namespace 非建筑物阴影剔除
 
             string name = "分析结果";
             IFeatureLayer pFeatureLayerAnalysis = GetLayerByName(name) as IFeatureLayer;
-            IFeatureClass fTransmission = pFeatureLayerAnalysis.FeatureClass;
+            IFeatureClass pFeatureClassAnalysis = pFeatureLayerAnalysis.FeatureClass;
 
             IQueryFilter qf = new QueryFilterClass();
             qf.WhereClause = "";
 
             // Recycling is off, so each NextFeature returns its own object. This matters because
             // the features are kept in the list after the cursor moves on.
-            IFeatureCursor fc = fTransmission.Search(qf, false);
+            IFeatureCursor fc = pFeatureClassAnalysis.Search(qf, false);
             IFeature f1 = fc.NextFeature();
 
             while (f1 != null)
@@ -314,12 +314,12 @@ namespace 非建筑物阴影剔除
         {
             string name = "分析结果";
             IFeatureLayer pFeatureLayerAnalysis = GetLayerByName(name) as IFeatureLayer;
-            IFeatureClass fTransmission = pFeatureLayerAnalysis.FeatureClass;
+            IFeatureClass pFeatureClassAnalysis = pFeatureLayerAnalysis.FeatureClass;
 
             IQueryFilter qf = new QueryFilterClass();
             qf.WhereClause = "";
 
-            IFeatureCursor fc = fTransmission.Search(qf, false);
+            IFeatureCursor fc = pFeatureClassAnalysis.Search(qf, false);
             IFeature f1 = fc.NextFeature();
 
             double differentZ = 0.0;
@@ -587,7 +587,7 @@ namespace 非建筑物阴影剔除
         /// Writes the median of each ID's 长度 values into the median field of every vector polygon
         /// with that ID.
         /// </summary>
-        public void averageValuess1(IFeatureClass featureclass, IFeatureClass pfeatureclass)
+        public void medianValue1(IFeatureClass featureclass, IFeatureClass pfeatureclass)
         {
             int ii = 1;
             int i = ii;
@@ -672,7 +672,7 @@ namespace 非建筑物阴影剔除
         /// <summary>
         /// Calls matchPolylinePolygon2 once for each ID from 1 to the largest vector ID.
         /// </summary>
-        public void averageValuess2(IFeatureClass featureclass, IFeatureClass pfeatureclass)
+        public void medianValue2(IFeatureClass featureclass, IFeatureClass pfeatureclass)
         {
             int ii = 1;
             int i = ii;

@@ -75,7 +75,7 @@ namespace 非建筑物阴影剔除
 
         PipeDesign.FormAttribute frmAttribute = null;  //属性窗口
 
-        public static MainForm s = null;  //主窗体，供其它窗体访问地图
+        public static MainForm mainForm = null;  //主窗体，供其它窗体访问地图
 
         private IFeatureLayer pTocFeatureLayer = null; //TOC中所点选要素层
 
@@ -119,7 +119,7 @@ namespace 非建筑物阴影剔除
         public MainForm()
         {
             InitializeComponent();
-            s = this;
+            mainForm = this;
             
         }
 
@@ -250,7 +250,7 @@ namespace 非建筑物阴影剔除
             }
         }
         /// <summary>
-        /// Needs allPolygon filled by getAllPolyline and the field already added. Each feature is
+        /// Needs allPolygon filled by getAllPolygon and the field already added. Each feature is
         /// stored one by one.
         /// </summary>
         public void getArea(string name)
@@ -269,7 +269,7 @@ namespace 非建筑物阴影剔除
             }
         }
         //获取多边形要素
-        public List<IFeature> getAllPolyline()
+        public List<IFeature> getAllPolygon()
         {
             // Cleared first so that repeated runs don't append the same features twice. Only the
             // top layer (index 0) is read, and the empty where clause selects every feature.
@@ -320,20 +320,20 @@ namespace 非建筑物阴影剔除
             attributeID();//给阴影属性表中添加id字段属性，方便统计
             // The top two layers are the fallback. A name match below overrides them, and when
             // several layers match, the last one wins.
-            IFeatureLayer pShadowLayer = axMapControl1.get_Layer(0) as IFeatureLayer;
-            IFeatureLayer pShbLayer = axMapControl1.get_Layer(1) as IFeatureLayer;
+            IFeatureLayer pAnalysisLayer = axMapControl1.get_Layer(0) as IFeatureLayer;
+            IFeatureLayer pShadowLayer = axMapControl1.get_Layer(1) as IFeatureLayer;
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
                 if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))
                 {
-                    pShadowLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
+                    pAnalysisLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
                 if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))
                 {
-                    pShbLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
+                    pShadowLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
             }
-            averageValue2(pShadowLayer.FeatureClass, pShbLayer.FeatureClass);
+            averageValue2(pAnalysisLayer.FeatureClass, pShadowLayer.FeatureClass);
         }
         private void getHigh()
         {
@@ -392,7 +392,7 @@ namespace 非建筑物阴影剔除
             string middle = "median";
             AddField(middle);
 
-            getAllPolyline();
+            getAllPolygon();
             getArea(name);
             域值 area = new 域值();
             area.Show();

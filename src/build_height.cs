@@ -53,7 +53,7 @@ namespace 非建筑物阴影剔除
         // 名为 build 的图层中每个建筑物：高度 = 阴影长度 × tan(高度角)
         private void CalculateHeight(double elevation)
         {
-            ESRI.ArcGIS.Controls.AxMapControl axMapControl1 = MainForm.s.axMapControl1;
+            ESRI.ArcGIS.Controls.AxMapControl axMapControl1 = MainForm.mainForm.axMapControl1;
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
                 if (!axMapControl1.get_Layer(i).Name.Equals("build")) continue;

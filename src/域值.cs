@@ -47,7 +47,7 @@ namespace 非建筑物阴影剔除
                 MessageBox.Show("请输入面积阈值！");
                 return;
             }
-            IFeatureLayer pFeatureLayer = MainForm.s.axMapControl1.get_Layer(0) as IFeatureLayer;
+            IFeatureLayer pFeatureLayer = MainForm.mainForm.axMapControl1.get_Layer(0) as IFeatureLayer;
             IFeatureClass pFeatureClass = pFeatureLayer.FeatureClass;
             IFeatureCursor pCursor = pFeatureClass.Update(null, false);
             IFeature pFeature = pCursor.NextFeature();
@@ -61,7 +61,7 @@ namespace 非建筑物阴影剔除
                 }
                 pFeature = pCursor.NextFeature();
             }
-            MainForm.s.axMapControl1.Refresh();
+            MainForm.mainForm.axMapControl1.Refresh();
         }
     }
 }

@@ -13,7 +13,7 @@ namespace 非建筑物阴影剔除.Tests
             // Load 运行后才有 m_mapControl，保存菜单在没有文档时不可用
             Assert.NotNull(TestHelper.Field<object>(form, "m_mapControl"));
             Assert.False(TestHelper.Field<ToolStripMenuItem>(form, "menuSaveDoc").Enabled);
-            Assert.Same(form, MainForm.s);
+            Assert.Same(form, MainForm.mainForm);
             form.Close();
         }
     }
