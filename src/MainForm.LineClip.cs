@@ -270,7 +270,6 @@ namespace 非建筑物阴影剔除
                     }
                     featOutput = featureCursor.NextFeature();
                 }
-                double[] test2 = lineLengths.ToArray();
 
 
                 //求平均值,Pauta criterion
@@ -279,7 +278,7 @@ namespace 非建筑物阴影剔除
                 {
                     sum2 = sum2 + item;
                 }
-                double mean2 = Math.Round(sum2 / (test2.Length), 2);
+                double mean2 = Math.Round(sum2 / lineLengths.Count, 2);
                 double halfMean2 = mean2 / 2;
                 double mean3 = 3 * mean2;
                 int idx = i;
@@ -337,7 +336,6 @@ namespace 非建筑物阴影剔除
                     }
                     featOutput = featureCursor.NextFeature();
                 }
-                double[] test2 = lineLengths.ToArray();
 
 
                 //求平均值
@@ -346,7 +344,7 @@ namespace 非建筑物阴影剔除
                 {
                     sum2 = sum2 + item;
                 }
-                double mean2 = Math.Round(sum2 / (test2.Length), 2);
+                double mean2 = Math.Round(sum2 / lineLengths.Count, 2);
                 double halfMean2 = mean2 / 2;
                 double mean3 = 3 * mean2;
                 int idx = i;
@@ -481,27 +479,27 @@ namespace 非建筑物阴影剔除
             k1 = 0;
             //求平均值,Pauta criterion
             double sum = 0;
-            double[] test =arr1.ToArray();
+            double[] lengths = arr1.ToArray();
             foreach (double item in arr1)
             {
                 sum = sum + item;
             }
             // The mean is rounded to 2 decimals before the deviations are taken from it.
-            double mean = Math.Round(sum / (test.Length), 2);
+            double mean = Math.Round(sum / lengths.Length, 2);
             //在假设检验Xi的密度函数为正态分布时，拉依达准则可以剔除任何偏差的概率小于0.03%的平行线（所取区域有限，只能近似为正态分布来计算）。
             //估算标准差
             double sqrtDev = 0;
             double sum1 = 0;
-            for (int j = 0; j < test.Length; j++)
+            for (int j = 0; j < lengths.Length; j++)
             {
-                double temp = test[j];
+                double temp = lengths[j];
                 double cs = Math.Pow((temp - mean),2);
                 sum1 += cs;
             }
             // With n lines in a group, no single length can lie more than (n-1)/√n sample
             // deviations from the mean. For n = 10 that is 9/3.16 ≈ 2.85, below 3, so nothing is
             // deleted until an ID has at least 11 lines (n = 11 gives 10/3.32 ≈ 3.02).
-            sqrtDev = Math.Sqrt(sum1 / (test.Length - 1));
+            sqrtDev = Math.Sqrt(sum1 / (lengths.Length - 1));
             //根据|v_i|=|l_i-mean|>3*gama，判读数据是否剔除，gama是标准偏差
             IFeatureCursor pCursor3 = featureclass.Update(null, false);
             IFeature f3 = pCursor3.NextFeature();
@@ -547,17 +545,17 @@ namespace 非建筑物阴影剔除
                 }
                 featObject = featurecursor.NextFeature();
             }
-            double[] test2 = arr2.ToArray();
+            double[] lengths = arr2.ToArray();
             //取值是否为0，求平均值
-            for (int k = 0; k < test2.Length; k++)
+            for (int k = 0; k < lengths.Length; k++)
             {
                 // Zero lengths are left out of both the sum and the count. For example, lengths 0,
                 // 4 and 6 give 10 / 2 = 5.00. If every length is zero or the ID has no lines, there
                 // is no mean, and nothing is written.
-                if (test2[k] != 0)
+                if (lengths[k] != 0)
                 {
                     count3++;
-                    sum3 = sum3 + test2[k];
+                    sum3 = sum3 + lengths[k];
                 }
             }
             if (count3 == 0) return;
@@ -603,14 +601,14 @@ namespace 非建筑物阴影剔除
                 }
                 featObject = featurecursor.NextFeature();
             }
-            double[] test2 = arr2.ToArray();
+            double[] lengths = arr2.ToArray();
             //取值是否为0，求平均值
-            for (int k = 0; k < test2.Length; k++)
+            for (int k = 0; k < lengths.Length; k++)
             {
-                if (test2[k] != 0)
+                if (lengths[k] != 0)
                 {
                     count3++;
-                    sum3 = sum3 + test2[k];
+                    sum3 = sum3 + lengths[k];
                 }
             }
             if (count3 == 0) return;
@@ -651,16 +649,15 @@ namespace 非建筑物阴影剔除
                 }
                 featObject = featurecursor.NextFeature();
             }
-            double[] test2 = arr2.ToArray();
+            double[] lengths = arr2.ToArray();
             //求中位数
-            double[] test5 = test2.ToArray();
-            Array.Sort(test5);
+            Array.Sort(lengths);
             // Integer division picks the upper of the two middle values when the count is even.
             // For example, [2, 3, 5, 7] gives index 2, so 5, not 4. With no lines for this ID there
             // is no median, and nothing is written.
-            if (test5.Length == 0) return;
-            int mid = Convert.ToInt32(test5.Length / 2);
-            double mid5 = test5[mid];
+            if (lengths.Length == 0) return;
+            int mid = lengths.Length / 2;
+            double median = lengths[mid];
 
             //匹配中值长度
             IFeatureCursor pThirdCursor = pfeatureclass.Search(null, false);
@@ -675,7 +672,7 @@ namespace 非建筑物阴影剔除
                     // The median goes to the "median" field, not the "length" field that the mean
                     // methods write.
                     int fldindex = thirdf.Fields.FindField("median");//赋值对应的中值
-                    thirdf.set_Value(fldindex, mid5);
+                    thirdf.set_Value(fldindex, median);
                     thirdf.Store();
                 }
                 thirdf = pThirdCursor.NextFeature();
