@@ -39,7 +39,7 @@ namespace 非建筑物阴影剔除
             ILayer pLayer2 = axMapControl1.get_Layer(1);
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string layer_name = axMapControl1.get_Layer(i).Name.ToString();
+                string layer_name = axMapControl1.get_Layer(i).Name;
                 // Shadow lines are found by substring but buildings only by the exact name
                 // "build". If several layers match, the last one wins.
                 if (layer_name.Contains("shadow_cut"))
@@ -292,17 +292,17 @@ namespace 非建筑物阴影剔除
             IFeatureLayer pFeatureLayer3 = axMapControl1.get_Layer(1) as IFeatureLayer;
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))
                 {
                     pFeatureLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("shadow_cut"))
+                if (axMapControl1.get_Layer(i).Name.Contains("shadow_cut"))
                 {
                     pFeatureLayer2 =axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
                 // Any layer whose name contains "build" matches here, unlike the exact match in
                 // match_cut_shadow_and_build.
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("build"))
+                if (axMapControl1.get_Layer(i).Name.Contains("build"))
                 {
                     pFeatureLayer3 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
@@ -328,15 +328,15 @@ namespace 非建筑物阴影剔除
             IFeatureLayer pFeatureLayer3 = axMapControl1.get_Layer(1) as IFeatureLayer;
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))
                 {
                     pFeatureLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("shadow_cut"))
+                if (axMapControl1.get_Layer(i).Name.Contains("shadow_cut"))
                 {
                     pFeatureLayer2 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("build"))
+                if (axMapControl1.get_Layer(i).Name.Contains("build"))
                 {
                     pFeatureLayer3 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }

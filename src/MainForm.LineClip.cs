@@ -364,11 +364,11 @@ namespace 非建筑物阴影剔除
             // matches, layer 0 is used for both.
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("轮廓"))
+                if (axMapControl1.get_Layer(i).Name.Contains("轮廓"))
                 {
                     vectorLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("shp"))
+                if (axMapControl1.get_Layer(i).Name.Contains("shp"))
                 {
                     lineLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }

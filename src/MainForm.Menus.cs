@@ -236,10 +236,9 @@ namespace 非建筑物阴影剔除
             // kept and goes into the new file name.
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string LayerName = axMapControl1.get_Layer(i).Name.ToString();
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains(".img"))
+                if (axMapControl1.get_Layer(i).Name.Contains(".img"))
                 {
-                    string con = axMapControl1.get_Layer(i).Name.ToString();
+                    string con = axMapControl1.get_Layer(i).Name;
                     this.nameRaster = con.Remove(con.LastIndexOf("."));
                     break;
                 }
@@ -255,10 +254,9 @@ namespace 非建筑物阴影剔除
             // cut at the last dot. An earlier value stays if none is found.
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string LayerName = axMapControl1.get_Layer(i).Name.ToString();
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains(".img"))
+                if (axMapControl1.get_Layer(i).Name.Contains(".img"))
                 {
-                    string con = axMapControl1.get_Layer(i).Name.ToString();
+                    string con = axMapControl1.get_Layer(i).Name;
                     this.nameRaster = con.Remove(con.LastIndexOf("."));
                     break;
                 }
@@ -285,12 +283,12 @@ namespace 非建筑物阴影剔除
             // and 1 are read first, so the map must hold at least two layers.
             for (int i = 0; i < axMapControl1.LayerCount; i++)//遍历图层寻找需要的图层
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))//获取结果图层
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))//获取结果图层
                 {
                     layer1 = axMapControl1.get_Layer(i) as IFeatureLayer;
 
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))//获取矢量化图层
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化shp"))//获取矢量化图层
                 {
                     layer2 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
@@ -335,12 +333,12 @@ namespace 非建筑物阴影剔除
             // least two layers, and both must be feature layers, or FeatureClass below throws.
             for (int i = 0; i < axMapControl1.LayerCount; i++)//遍历图层寻找需要的图层
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))//获取结果图层
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))//获取结果图层
                 {
                     layer1 = axMapControl1.get_Layer(i) as IFeatureLayer;
                     
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))//获取矢量化图层
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化shp"))//获取矢量化图层
                 {
                     layer2 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
@@ -357,12 +355,12 @@ namespace 非建筑物阴影剔除
             // 0 and 1 are the fallbacks.
             for (int i = 0; i < axMapControl1.LayerCount; i++)//遍历图层寻找需要的图层
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))//获取结果图层
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))//获取结果图层
                 {
                     layer1 = axMapControl1.get_Layer(i) as IFeatureLayer;
 
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))//获取矢量化图层
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化shp"))//获取矢量化图层
                 {
                     layer2 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
@@ -379,12 +377,12 @@ namespace 非建筑物阴影剔除
             // 0 and 1 are the fallbacks.
             for (int i = 0; i < axMapControl1.LayerCount; i++)//遍历图层寻找需要的图层
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))//获取结果图层
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))//获取结果图层
                 {
                     layer1 = axMapControl1.get_Layer(i) as IFeatureLayer;
 
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))//获取矢量化图层
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化shp"))//获取矢量化图层
                 {
                     layer2 = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }

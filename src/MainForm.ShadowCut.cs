@@ -445,11 +445,11 @@ namespace 非建筑物阴影剔除
             {
                 // Without a break, the last layer whose name matches wins for both the
                 // parallel-line and the point layer. Layer 0 is the fallback when nothing matches.
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("平行线"))
+                if (axMapControl1.get_Layer(i).Name.Contains("平行线"))
                 {
                     pLayer = axMapControl1.get_Layer(i);
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("_point"))
+                if (axMapControl1.get_Layer(i).Name.Contains("_point"))
                 {
                     pLayer1 = axMapControl1.get_Layer(i);
                 }

@@ -135,7 +135,7 @@ namespace 非建筑物阴影剔除
             IRasterLayer lay = new RasterLayerClass();
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string rasterName = axMapControl1.get_Layer(i).Name.ToString();
+                string rasterName = axMapControl1.get_Layer(i).Name;
                 if (rasterName.Contains(".img")|| rasterName.Contains(".tif") || rasterName.Contains(".tiff"))
                 {
                     lay = axMapControl1.get_Layer(i) as IRasterLayer;
@@ -339,7 +339,7 @@ namespace 非建筑物阴影剔除
             {
                 if (axMapControl1.get_Layer(i).Name.Contains(layerName))
                 {
-                    string layerName2 = axMapControl1.get_Layer(i).Name.ToString();
+                    string layerName2 = axMapControl1.get_Layer(i).Name;
                     layer = axMapControl1.get_Layer(i);
                     string categorys = "categorys";
                     AddField_string(categorys);
@@ -472,7 +472,7 @@ namespace 非建筑物阴影剔除
             IFeatureClass pFeaturedic = pFeatureLayer.FeatureClass;
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string featurename = axMapControl1.get_Layer(i).Name.ToString();
+                string featurename = axMapControl1.get_Layer(i).Name;
                 if (featurename.Contains("shadow_cut"))
                 {
                     pFeaturedlayer = axMapControl1.get_Layer(i);
@@ -590,7 +590,7 @@ namespace 非建筑物阴影剔除
             ILayer layer_shadow = axMapControl1.get_Layer(1);
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string layerName = axMapControl1.get_Layer(i).Name.ToString();
+                string layerName = axMapControl1.get_Layer(i).Name;
                 if (layerName.Contains("build"))
                 {
                     layer_building = axMapControl1.get_Layer(i);
@@ -604,7 +604,7 @@ namespace 非建筑物阴影剔除
             #region 创建结果图层
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string layerName = axMapControl1.get_Layer(i).Name.ToString();
+                string layerName = axMapControl1.get_Layer(i).Name;
                 if (layerName.Contains(".img") || layerName.Contains(".tif") || layerName.Contains(".tiff"))
                 {
                     // The five result layers are created once, and only if some layer is a raster.
@@ -625,7 +625,7 @@ namespace 非建筑物阴影剔除
             ILayer layer_shadow_cut = axMapControl1.get_Layer(1);
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string layerName = axMapControl1.get_Layer(i).Name.ToString();
+                string layerName = axMapControl1.get_Layer(i).Name;
                 if (layerName.Contains("build_shadow"))
                 {
                     layer_build_shadow = axMapControl1.get_Layer(i);
@@ -660,7 +660,7 @@ namespace 非建筑物阴影剔除
             #region 切割结果重新编号
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                string layerName = axMapControl1.get_Layer(i).Name.ToString();
+                string layerName = axMapControl1.get_Layer(i).Name;
                 if (layerName.Contains("shadow_cut"))
                 {
                     ILayer pLayer_cut = axMapControl1.get_Layer(i);

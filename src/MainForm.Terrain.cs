@@ -568,12 +568,12 @@ namespace 非建筑物阴影剔除
 
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))
                 {
                     analysisLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
 
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化shp"))
                 {
                     vectorLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
@@ -811,12 +811,12 @@ namespace 非建筑物阴影剔除
 
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))
                 {
                     analysisLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
 
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化shp"))
                 {
                     vectorLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }

@@ -299,10 +299,9 @@ namespace 非建筑物阴影剔除
             filePaths = createDirectory();
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {                
-                string name = axMapControl1.get_Layer(i).Name.ToString();
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains(".img"))
+                if (axMapControl1.get_Layer(i).Name.Contains(".img"))
                 {
-                    string s = axMapControl1.get_Layer(i).Name.ToString();
+                    string s = axMapControl1.get_Layer(i).Name;
                     // Drops everything from the last dot, so "scene.img" gives "scene". Only the
                     // first .img layer is used; if there is none, nameRaster keeps its previous
                     // value.
@@ -324,11 +323,11 @@ namespace 非建筑物阴影剔除
             IFeatureLayer pShadowLayer = axMapControl1.get_Layer(1) as IFeatureLayer;
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("分析结果"))
+                if (axMapControl1.get_Layer(i).Name.Contains("分析结果"))
                 {
                     pAnalysisLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化shp"))
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化shp"))
                 {
                     pShadowLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                 }
@@ -339,7 +338,7 @@ namespace 非建筑物阴影剔除
         {
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains("矢量化")) {
+                if (axMapControl1.get_Layer(i).Name.Contains("矢量化")) {
                     IFeatureLayer pFeatureLayer = axMapControl1.get_Layer(i) as IFeatureLayer;
                     if (pFeatureLayer == null) { continue; }
                     IFeatureClass pFeatureClass = pFeatureLayer.FeatureClass;
@@ -412,7 +411,7 @@ namespace 非建筑物阴影剔除
             IRasterLayer pRasterLayer = new RasterLayerClass();
             for (int i = 0; i < axMapControl1.LayerCount; i++)
             {
-                if (axMapControl1.get_Layer(i).Name.ToString().Contains(".tif") || axMapControl1.get_Layer(i).Name.ToString().Contains(".img"))
+                if (axMapControl1.get_Layer(i).Name.Contains(".tif") || axMapControl1.get_Layer(i).Name.Contains(".img"))
                 {
                     // The first layer whose name contains ".tif" or ".img" supplies the extent;
                     // later rasters are ignored.
