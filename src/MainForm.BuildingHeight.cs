@@ -161,18 +161,15 @@ namespace 非建筑物阴影剔除
                 }
                 averLen = Math.Round(averLen / lenArray.Length, 2);
 
-                double threProp1 = (averLen / 2);
-                double threProp3 = 3.0 * averLen;
 
-                int k = i1;
-                pautaCriterion(featureclass, k);//第一次拉以达准则
+                pautaCriterion(featureclass, i1);//第一次拉以达准则
 
 
                 // The second outlier pass runs only when k1 is nonzero after the first pass; the
                 // loop passes the same number both times.
                 if (k1 != 0)
                 {
-                    pautaCriterion(featureclass, k);//第二次拉以达准则
+                    pautaCriterion(featureclass, i1);//第二次拉以达准则
                 }
 
                 matchPolylinePolygon(featureclass, pfeatureclass, i1);
@@ -237,8 +234,6 @@ namespace 非建筑物阴影剔除
                 }
                 averLen = Math.Round(averLen / lenArray.Length, 2);
 
-                double threProp1 = (averLen / 2);
-                double threProp3 = 3.0 * averLen;
 
                 matchPolylinePolygon(featureclass, pfeatureclass, i1);
 
@@ -272,8 +267,7 @@ namespace 非建筑物阴影剔除
                     if (building_objectid == objectid)
                     {
                         int index2 = pFeatureBuild.Fields.FindField("shadow_len");
-                        string shadow_len1 = shadow_len.ToString();
-                        pFeatureBuild.set_Value(index2, shadow_len1);
+                        pFeatureBuild.set_Value(index2, shadow_len);
                         pFeatureBuild.Store();
                         // OBJECTID is unique within a class, so the first hit is the only one.
                         break;

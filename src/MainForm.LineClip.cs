@@ -279,10 +279,7 @@ namespace 非建筑物阴影剔除
                     sum2 = sum2 + item;
                 }
                 double mean2 = Math.Round(sum2 / lineLengths.Count, 2);
-                double halfMean2 = mean2 / 2;
-                double mean3 = 3 * mean2;
-                int idx = i;
-                pautaCriterion(featureclass, idx);
+                pautaCriterion(featureclass, i);
 
 
                 // k1 is set by the pautaCriterion call just above. A second pass runs only if the
@@ -290,7 +287,7 @@ namespace 非建筑物阴影剔除
                 // surviving lines. There are never more than two passes per ID.
                 if (k1 != 0)
                 {
-                    pautaCriterion(featureclass, idx);
+                    pautaCriterion(featureclass, i);
                 }
             }
         }
@@ -345,12 +342,9 @@ namespace 非建筑物阴影剔除
                     sum2 = sum2 + item;
                 }
                 double mean2 = Math.Round(sum2 / lineLengths.Count, 2);
-                double halfMean2 = mean2 / 2;
-                double mean3 = 3 * mean2;
-                int idx = i;
                 // Each shadow with this ID receives the mean length of its lines in its "length"
                 // field.
-                matchPolylinePolygon(featureclass, pfeatureclass, idx);
+                matchPolylinePolygon(featureclass, pfeatureclass, i);
             }
         }
 

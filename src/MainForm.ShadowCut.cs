@@ -507,12 +507,11 @@ namespace 非建筑物阴影剔除
                     IRelationalOperator pRO = pGeometry1 as IRelationalOperator;
                     if (pRO.Crosses(geometry))
                     {
-                        IFeature pFea = pFeature;
-                        IGeometry pg = pFea.Shape;
+                        IGeometry pg = pFeature.Shape;
                         IPolyline pPolyline = pg as IPolyline;
                         IFeature pFeature_cor = pFC_cut.CreateFeature();
                         pFeature_cor.Shape = pPolyline;
-                        CopyAttribute(pFea, pFeature_cor);
+                        CopyAttribute(pFeature, pFeature_cor);
                         // FindField returns -1 when the cut-line layer lacks these fields, so that
                         // layer must define OBJECTID_b and OBJECTID_s.
                         int index2 = pFeature_cor.Fields.FindField("OBJECTID_b");
@@ -564,22 +563,16 @@ namespace 非建筑物阴影剔除
                 min_point.Y = minY;
                 // Each building yields two points, the upper-right and lower-left corners of the
                 // shrunk envelope, both tagged with the building's OBJECTID.
-                IGeometry geometry = max_point;
-                IGeometry geometry1 = min_point;
-                IGeometry geometry_new = geometry as IGeometry;
-                IPoint Ppoint = geometry_new as IPoint;
                 
                     IFeature feature = pFeatureclass_0.CreateFeature();
-                    feature.Shape = Ppoint;
+                    feature.Shape = max_point;
                     int index = feature.Fields.FindField("OBJECTID");
                     feature.set_Value(index, shape_id);
                     feature.Store();
 
 
-                    IGeometry geometry_new1 = geometry1 as IGeometry;
-                    IPoint Ppoint1 = geometry_new1 as IPoint;
                     IFeature feature1 = pFeatureclass_0.CreateFeature();
-                    feature1.Shape = Ppoint1;
+                    feature1.Shape = min_point;
                    // index is reused because both points go into the same feature class.
                    feature1.set_Value(index, shape_id);
                     feature1.Store();

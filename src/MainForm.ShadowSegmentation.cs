@@ -75,12 +75,10 @@ namespace 非建筑物阴影剔除
                     pPoint2.X = XMin;
                     pPoint2.Y = YMin;
         
-                    IGeometry pGeometry_top_right = (IGeometry)pPoint1;
 
-                    ITopologicalOperator pTopologyOperator_top_right = pGeometry_top_right as ITopologicalOperator;
+                    ITopologicalOperator pTopologyOperator_top_right = pPoint1 as ITopologicalOperator;
 
-                    IGeometry pGeometry_bottom_left = (IGeometry)pPoint2;
-                    ITopologicalOperator pTopologyOperator_bottom_left = pGeometry_bottom_left as ITopologicalOperator;
+                    ITopologicalOperator pTopologyOperator_bottom_left = pPoint2 as ITopologicalOperator;
 
                     #region "定位交点"
                     // The buffer radius is half the line spacing, so spacing 20 gives a circle of
@@ -88,8 +86,7 @@ namespace 非建筑物阴影剔除
                     // line is the one expected to cross the circle.
                     IGeometry geoBuffer_top_right = pTopologyOperator_top_right.Buffer(distance / 2);
                     IGeometry geoBuffer_bottom_left = pTopologyOperator_bottom_left.Buffer(distance / 2);
-                    ILayer pOLayer_build = pFeaturedlayers_line as ILayer;
-                    IFeatureLayer pFeaturelayer_order1 = pOLayer_build as IFeatureLayer;
+                    IFeatureLayer pFeaturelayer_order1 = pFeaturedlayers_line as IFeatureLayer;
                     IFeatureClass pFeaturedic = pFeaturelayer_order1.FeatureClass;
                     IFeatureCursor pFeaturecrs_orders = pFeaturedic.Search(null, false);
                     IFeature pFeaturedic_orders = pFeaturecrs_orders.NextFeature();
@@ -114,8 +111,7 @@ namespace 非建筑物阴影剔除
 
                     }
                     //阴影切割左边line和右边line
-                    IFeature pOrdersF = pFeaturedic2_shadow;
-                    cut_shadow_result = cut_shadow(pOrdersF, pFeaturedic_orders_break_righttop, pFeaturedic_orders_break_leftbottom);
+                    cut_shadow_result = cut_shadow(pFeaturedic2_shadow, pFeaturedic_orders_break_righttop, pFeaturedic_orders_break_leftbottom);
 
                     // Only the first shadow whose OBJECTID equals the linked id is cut, and the
                     // cursor is not read any further.
@@ -166,9 +162,8 @@ namespace 非建筑物阴影剔除
             double y4 = (Ymin) + a_long * Math.Cos(angle2);
             
 
-            ILayer pFLayer = featurelayer_parallel_line;
             #region 创建出射平行线
-            IFeatureLayer pFeatureLayer = pFLayer as IFeatureLayer;
+            IFeatureLayer pFeatureLayer = featurelayer_parallel_line as IFeatureLayer;
             IActiveView pActiveView = axMapControl1.Map as IActiveView;
             IFeatureClass pFeatureClass = pFeatureLayer.FeatureClass;
             IWorkspaceEdit pWorkSpaceEdit = ((pFeatureClass as IDataset).Workspace) as IWorkspaceEdit; //获取编辑需要的工作空间      
@@ -182,8 +177,6 @@ namespace 非建筑物阴影剔除
             IPolyline pIPolyline = new PolylineClass();
             pIPolyline.FromPoint = pIPoint;
             pIPolyline.ToPoint = pIPoint2;
-            IPointCollection pLine = (IPointCollection)pIPolyline;
-            IGeometry pGeometry = (IGeometry)pLine;
 
             // Editing starts with undo enabled and stops with saving, so the base line is stored
             // before its shape is read back below.
@@ -191,7 +184,7 @@ namespace 非建筑物阴影剔除
             pWorkSpaceEdit.StartEditOperation();
             IFeature pIFeature = pFeatureClass.CreateFeature();
             //将线赋值给feature            
-            pIFeature.Shape = pGeometry;
+            pIFeature.Shape = pIPolyline;
             IFeatureClassWrite pIFeatureCW = pFeatureClass as IFeatureClassWrite;
             pIFeatureCW.WriteFeature(pIFeature);
             pIFeature.Store();
@@ -488,8 +481,7 @@ namespace 非建筑物阴影剔除
                 string id_building = id_build_shadow[i, 0];
                 string id_shadow = id_build_shadow[i, 1];
                 #region "Cut 选择要切割的几何区域"
-                ILayer featurelayers = shadow_layer;
-                IFeatureLayer pFeatureLayer3 = featurelayers as IFeatureLayer;
+                IFeatureLayer pFeatureLayer3 = shadow_layer as IFeatureLayer;
                 IFeatureClass pFeaturedic3 = pFeatureLayer3.FeatureClass;
                 IFeatureCursor pFeaturecrs3 = pFeaturedic3.Search(null, false);
                 IFeature pFeaturedic3_f = pFeaturecrs3.NextFeature();
@@ -500,8 +492,7 @@ namespace 非建筑物阴影剔除
                     if (shadow_obj_id_value2 == id_shadow)
                     {
                         #region 找到与建筑物、阴影对应的两条切割线，切割阴影并写入切割结果
-                        ILayer featurelayer_searchlines = shadow_layer_line;
-                        IFeatureLayer featurelayer_searchlines2 = featurelayer_searchlines as IFeatureLayer;
+                        IFeatureLayer featurelayer_searchlines2 = shadow_layer_line as IFeatureLayer;
                         IFeatureClass featurelayer_searchlines3 = featurelayer_searchlines2.FeatureClass;
                         IFeatureCursor featurelayer_searchlines_crs = featurelayer_searchlines3.Search(null, false);
                         IFeature featurelayer_searchlines_feature = featurelayer_searchlines_crs.NextFeature();
@@ -520,9 +511,8 @@ namespace 非建筑物阴影剔除
                                 // line does not write again.
                                 if (cut_line_list.Count == 2)
                                 {
-                                    IFeature pFeaturedic3_cut_f1 = pFeaturedic3_f;
 
-                                    IGeometry cut_result = cut_shadow_with_line(cut_line_list, pFeaturedic3_cut_f1);
+                                    IGeometry cut_result = cut_shadow_with_line(cut_line_list, pFeaturedic3_f);
                                     cut_num++;
                                     IPolygon cut_polygon = cut_result as IPolygon;
                                     IFeature cut_feature = pFeaturedic.CreateFeature();

@@ -121,9 +121,7 @@ namespace 非建筑物阴影剔除
 
             IFeatureClass pFCls = pFeatureLayer.FeatureClass;
 
-            IPoint ptLocation = new PointClass();
-            ptLocation = pPoint;
-            ITopologicalOperator pTopo = (ITopologicalOperator)ptLocation;
+            ITopologicalOperator pTopo = (ITopologicalOperator)pPoint;
 
             // Search radius starts at 0.5
             double r = 0.5;
@@ -182,8 +180,7 @@ namespace 非建筑物阴影剔除
                 if (r <= 20)
                 {
                     // Expand the radius in steps of 0.5
-                    for (int j = 0; j < 1; j++)
-                        r += 0.5;
+                    r += 0.5;
                 }
                 else
                 {
@@ -223,9 +220,7 @@ namespace 非建筑物阴影剔除
 
             IFeatureClass pFCls = pFeatureLayer.FeatureClass;
 
-            IPoint ptLocation = new PointClass();
-            ptLocation = pPoint;
-            ITopologicalOperator pTopo = (ITopologicalOperator)ptLocation;
+            ITopologicalOperator pTopo = (ITopologicalOperator)pPoint;
 
             // Search radius starts at 0.5
             double r = 0.5;
@@ -277,8 +272,7 @@ namespace 非建筑物阴影剔除
                 if (r <= 20)
                 {
                     // Expand the radius in steps of 0.5
-                    for (int j = 0; j < 1; j++)
-                        r += 0.5;
+                    r += 0.5;
                 }
                 else
                 {
@@ -644,7 +638,7 @@ namespace 非建筑物阴影剔除
                     i++;
                     continue;
                 }
-                int size = Convert.ToInt32(array.Length / 2);
+                int size = array.Length / 2;
                 double result2 = array[size];
 
                 IFeatureCursor fCursor1 = pfeatureclass.Search(null, false);

@@ -461,8 +461,6 @@ namespace 非建筑物阴影剔除
                     IPolyline pPolyline = new PolylineClass();
                     pPolyline.FromPoint = FromPoint;
                     pPolyline.ToPoint = ToPoint;
-                    IPointCollection pc = pPolyline as IPointCollection;
-                    IGeometry geo = pc as IGeometry;
 
                     // Each line gets its own edit session that is saved on StopEditing(true), so
                     // every line is written before the next one is drawn. StartEditing(true) turns
@@ -471,7 +469,7 @@ namespace 非建筑物阴影剔除
                     wsEdit.StartEditOperation();
                     IFeature pFeature;
                     pFeature = featureClass.CreateFeature();
-                    pFeature.Shape = geo;
+                    pFeature.Shape = pPolyline;
                     IFeatureClassWrite pFeatureWrite = featureClass as IFeatureClassWrite;
                     pFeatureWrite.WriteFeature(pFeature);
                     pFeature.Store();  //增加存储  
@@ -498,8 +496,8 @@ namespace 非建筑物阴影剔除
                     int num = Convert.ToInt32(distanceOne / interval);
                     int final = Convert.ToInt32(distanceTwo / interval);
                     #region 绘制平行线
-                    double interval1 = 1;
-                    double interval2 = 1;
+                    double interval1 = interval;
+                    double interval2 = interval;
                     // For this base line (x falling, y rising), Direction false shifts toward the
                     // bottom-left corner, matching final, and true shifts toward the top-right
                     // corner, matching num.
@@ -530,10 +528,8 @@ namespace 非建筑物阴影剔除
             IFeatureClass featureClass = pFeatureLayer.FeatureClass;
             IWorkspaceEdit wsEdit = (featureClass as IDataset).Workspace as IWorkspaceEdit;
             double x11, y11, x22, y22;
-            IPoint FromPoint = new PointClass();
-            IPoint ToPoint = new PointClass();
-            FromPoint = pPolyline.FromPoint;
-            ToPoint = pPolyline.ToPoint;
+            IPoint FromPoint = pPolyline.FromPoint;
+            IPoint ToPoint = pPolyline.ToPoint;
             GetParallelPoint(out x11, out y11, out x22, out y22, FromPoint, ToPoint, d, direction);
             IPoint pf = new PointClass();
             IPoint pt = new PointClass();
@@ -544,14 +540,12 @@ namespace 非建筑物阴影剔除
             IPolyline line = new PolylineClass();
             line.FromPoint = pf;
             line.ToPoint = pt;
-            IPointCollection pc = line as IPointCollection;
-            IGeometry geo = pc as IGeometry;
 
             wsEdit.StartEditing(true);
             wsEdit.StartEditOperation();
             IFeature pFeature;
             pFeature = featureClass.CreateFeature();
-            pFeature.Shape = geo;
+            pFeature.Shape = line;
             IFeatureClassWrite pFclassWrite = featureClass as IFeatureClassWrite;
             pFclassWrite.WriteFeature(pFeature);
             pFeature.Store();
@@ -678,10 +672,8 @@ namespace 非建筑物阴影剔除
         {
             double x = point.X;
             double y = point.Y;
-            IPoint pFrompoint = new PointClass();
-            IPoint pToPoint = new PointClass();
-            pFrompoint = polyline.FromPoint;
-            pToPoint = polyline.ToPoint;
+            IPoint pFrompoint = polyline.FromPoint;
+            IPoint pToPoint = polyline.ToPoint;
             double x1 = pFrompoint.X;
             double y1 = pFrompoint.Y;
             double x2 = pToPoint.X;
