@@ -246,7 +246,7 @@ namespace 非建筑物阴影剔除
             //创建线图层shp文件
             createNewLayer1();
         }
-        //一、新建分析图层
+        //新建分析图层
         private void 简单场景ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.filePaths = this.createDirectory();

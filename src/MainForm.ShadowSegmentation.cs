@@ -237,7 +237,7 @@ namespace 非建筑物阴影剔除
             #endregion          
         }
 
-        //////函数一：遍历建筑物，查找与其外接矩形重叠的阴影
+        // 遍历建筑物，查找与其外接矩形重叠的阴影
         public void getRasterAttribute_and_parallellines2(ILayer featurelayer_building, ILayer featurelayer_shadow,int build_number,double angle)
         {
             // Compares every shadow with the envelope of every building. The scan is nested, so
@@ -286,7 +286,7 @@ namespace 非建筑物阴影剔除
             }
             #endregion
         }
-        //////函数2: 为建筑物、阴影图层添加字符串字段
+        // 为建筑物、阴影图层添加字符串字段
         public void AddField_string(string fieldName)
         {
             for (int i = 0; i < this.axMapControl1.LayerCount; i++)
@@ -318,7 +318,7 @@ namespace 非建筑物阴影剔除
             }
             }
         }
-        //////函数3: 为建筑物和阴影图层的要素写入类别，返回建筑物个数
+        // 为建筑物和阴影图层的要素写入类别，返回建筑物个数
         private int WriteCategoryByLayerName(string layerName)
         {          
             // Adds the categorys, shadow_len and build_h fields, then writes "building" or
