@@ -419,7 +419,7 @@ namespace 非建筑物阴影剔除
 
                 if (array.Length > 0)
                 {
-                    matchPolylinePolygon1(featureclass, pfeatureclass, i, arrayAverage);
+                    matchPolylinePolygonHeight(featureclass, pfeatureclass, i, arrayAverage);
                 }
 
                 i++;
@@ -503,7 +503,7 @@ namespace 非建筑物阴影剔除
             return k1;
         }
 
-        public void matchPolylinePolygon1(IFeatureClass featureclass, IFeatureClass pfeatureclass, int i, double result)
+        public void matchPolylinePolygonHeight(IFeatureClass featureclass, IFeatureClass pfeatureclass, int i, double result)
         {
             IFeatureCursor pFCursor1 = pfeatureclass.Search(null, false);
             IFeature pFeature1 = pFCursor1.NextFeature();
